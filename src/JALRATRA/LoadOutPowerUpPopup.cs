@@ -56,7 +56,7 @@ namespace JALRATRA
             //Find Game Objects
             _canvas = GameObject.Find("Canvas");
             //Game Object Instance
-            _popup = Instantiate(_popupPrefab) as GameObject;
+            _popup = GameObject.Instantiate(_popupPrefab) as GameObject;
             // Passing false keeps the prefab's local layout, so it is not rescaled to its world
             // position under the canvas.
             _popup.transform.SetParent(_canvas.transform, false);

@@ -48,7 +48,7 @@ namespace JALRATRA
 
             //Instantiate
             _popupPrefab = Resources.Load("UI/PopUp/MiniGameOverPopup") as GameObject;
-            _popup = Instantiate(_popupPrefab) as GameObject;
+            _popup = GameObject.Instantiate(_popupPrefab) as GameObject;
             _popup.transform.SetParent(_canvas.transform, false);
 
             //Find

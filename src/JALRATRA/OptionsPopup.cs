@@ -53,7 +53,7 @@ namespace JALRATRA
 
             _popupPrefab = Resources.Load("UI/PopUp/OptionsPopup") as GameObject;
             _canvas = GameObject.Find("Canvas");
-            _popup = Instantiate(_popupPrefab) as GameObject;
+            _popup = GameObject.Instantiate(_popupPrefab) as GameObject;
             _popup.transform.SetParent(_canvas.transform, false);
 
             //Find

@@ -52,7 +52,7 @@ namespace JALRATRA
             //Find Game Objects
             _canvas = GameObject.Find("Canvas");
             //Game Object Instance
-            _popup = Instantiate(_popupPrefab) as GameObject;
+            _popup = GameObject.Instantiate(_popupPrefab) as GameObject;
             _popup.transform.SetParent(_canvas.transform, false);
 
             //Find

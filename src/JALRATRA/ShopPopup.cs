@@ -70,7 +70,7 @@ namespace JALRATRA
         {
             _popup.SetActive(true);
             AppJALRATRA.Get<IInputManager>().IsInputEnabled = true;
-            AppJALRATRA.Get<IStateManager>().BackButtonState = Enumerators.BackButtonState.POPUP;
+            (AppJALRATRA.Get<IStateManager>() as StateManager).backButtonState = Enumerators.BackButtonState.POPUP;
             _uiManager.ShowPopup(_playerManager.GetShopElement);
 
             // The tab comes from the player manager. Any value other than the three shop tabs
@@ -97,9 +97,9 @@ namespace JALRATRA
                     break;
             }
 
-            if (AppJALRATRA.Get<IDataManager>().PlayerInfo.IsFirstShopEnter)
+            if (AppJALRATRA.Get<IDataManager>().PlayerInfo.isFirstShopEnter)
             {
-                AppJALRATRA.Get<IDataManager>().PlayerInfo.IsFirstShopEnter = false;
+                AppJALRATRA.Get<IDataManager>().PlayerInfo.isFirstShopEnter = false;
                 _shopFirstEnter = GameObject.Instantiate(Resources.Load("UI/PopUp/ShopFirstEnterPopup") as GameObject);
                 _shopFirstEnter.transform.SetParent(_canvas.transform, false);
                 _shopFirstEnter.transform.Find("Button_Exit").GetComponent<Button>()

@@ -1,0 +1,8 @@
+
+namespace JALRATRA
+{
+    public interface IDebugManager : IService
+    {
+        void LogDebug(string message);
+    }
+}

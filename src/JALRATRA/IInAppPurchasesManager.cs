@@ -1,0 +1,8 @@
+
+namespace JALRATRA
+{
+    public interface IInAppPurchasesManager : IService
+    {
+        InAppPurchasesManager GetInstance { get; }
+    }
+}

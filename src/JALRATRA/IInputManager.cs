@@ -1,0 +1,8 @@
+
+namespace JALRATRA
+{
+    public interface IInputManager : IService
+    {
+        bool IsInputEnabled { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace JALRATRA
+{
+    public interface ITouchEventManager : IService
+    {
+    }
+}

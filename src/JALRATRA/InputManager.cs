@@ -1,0 +1,152 @@
+using UnityEngine;
+
+namespace JALRATRA
+{
+    /// <summary>
+    /// Turns the touch events into the game's input events. Taps and swipes over a minion's
+    /// collider raise PlayerHitColliderEvent with the minion's root and the hit object; every tap
+    /// raises PlayerTapEvent; a hold is the block. In the boss fight, a pause in the tapping raises
+    /// PlayerIdleEvent and a longer one PlayerInactiveEvent. Input is turned on when a fight or the
+    /// tutorial starts.
+    /// </summary>
+    public class InputManager : IService, IInputManager
+    {
+        public delegate void PlayerHitColliderHandler(GameObject enemy, GameObject hitCollider, bool blocked);
+        public delegate void PlayerInputHandler();
+        public delegate void PlayerTapHoldHandler(bool isInBlock);
+
+        public event PlayerHitColliderHandler PlayerHitColliderEvent;
+        public event PlayerInputHandler PlayerTapEvent;
+        public event PlayerInputHandler PlayerIdleEvent;
+        public event PlayerInputHandler PlayerInactiveEvent;
+        public event PlayerTapHoldHandler PlayerTapHold;
+        public event PlayerInputHandler PlayerSwipeLeftEvent;
+        public event PlayerInputHandler PlayerSwipeRightEvent;
+
+        /// <summary>
+        /// In seconds: a boss-fight combo pauses after this long without a tap.
+        /// </summary>
+        private const float _IDLE_INTERVAL = 0.5f;
+
+        /// <summary>
+        /// In seconds after the pause: the player counts as inactive after this much more.
+        /// </summary>
+        private const float _INACTIVE_INTERVAL = 2f;
+
+        public bool _isInputEnabled;
+
+        private IStateManager _stateManager;
+        private TouchInputInterface _touchInputInterface;
+        private bool _isHolding;
+        private float _swipeStartX;
+        private float _timeSinceTap;
+        private bool _isComboRunning;
+        private bool _isIdle;
+
+        public bool IsInputEnabled
+        {
+            get { return _isInputEnabled; }
+            set { _isInputEnabled = value; }
+        }
+
+        public void Init()
+        {
+            _stateManager = AppJALRATRA.Get<IStateManager>();
+            (_stateManager as StateManager).OnStateChange += OnStateChange;
+
+            _touchInputInterface = new TouchInputInterface();
+            _touchInputInterface.OnTap += OnTap;
+            _touchInputInterface.OnObjectHit += OnObjectHit;
+            _touchInputInterface.OnTapHoldBegun += () => OnTapHold(true);
+            _touchInputInterface.OnTapHoldEnded += () => OnTapHold(false);
+
+            TouchEventManager touchEventManager = AppJALRATRA.Get<ITouchEventManager>() as TouchEventManager;
+            touchEventManager.OnSwipeBegun += touch => _swipeStartX = touch.Position.x;
+            touchEventManager.OnSwipedEnded += OnSwipeEnded;
+        }
+
+        /// <summary>
+        /// Counts the pauses of a boss-fight combo: idle once the taps stop, inactive if they stay
+        /// stopped.
+        /// </summary>
+        public void Update()
+        {
+            if (!_isComboRunning)
+                return;
+            if (_stateManager.GamePlayState != Enumerators.GamePlayState.FIGHT_WITH_BOSS)
+            {
+                _isComboRunning = false;
+                return;
+            }
+            _timeSinceTap += Time.deltaTime;
+            if (!_isIdle && _timeSinceTap > _IDLE_INTERVAL)
+            {
+                _isIdle = true;
+                if (PlayerIdleEvent != null)
+                    PlayerIdleEvent();
+            }
+            else if (_isIdle && _timeSinceTap > _IDLE_INTERVAL + _INACTIVE_INTERVAL)
+            {
+                _isComboRunning = false;
+                if (PlayerInactiveEvent != null)
+                    PlayerInactiveEvent();
+            }
+        }
+
+        private void OnStateChange(Enumerators.ApplicationState state)
+        {
+            _isHolding = false;
+            _isComboRunning = false;
+            if (state == Enumerators.ApplicationState.GAME || state == Enumerators.ApplicationState.TUTORIAL)
+            {
+                _isInputEnabled = true;
+            }
+        }
+
+        private void OnTap()
+        {
+            if (_stateManager.GamePlayState == Enumerators.GamePlayState.FIGHT_WITH_BOSS)
+            {
+                _isComboRunning = true;
+                _isIdle = false;
+                _timeSinceTap = 0;
+            }
+            if (PlayerTapEvent != null)
+                PlayerTapEvent();
+        }
+
+        /// <summary>
+        /// Only a collider under a minion counts as a hit; a swipe over empty space hits nothing.
+        /// </summary>
+        private void OnObjectHit(GameObject hitObject)
+        {
+            if (hitObject == null)
+                return;
+            GameObject enemy = hitObject.transform.root.gameObject;
+            if (enemy.GetComponent<Enemy>() == null)
+                return;
+            if (PlayerHitColliderEvent != null)
+                PlayerHitColliderEvent(enemy, hitObject, _isHolding);
+        }
+
+        private void OnTapHold(bool isHolding)
+        {
+            _isHolding = isHolding;
+            if (PlayerTapHold != null)
+                PlayerTapHold(isHolding);
+        }
+
+        private void OnSwipeEnded(ITouchAdapterEntry touch)
+        {
+            if (touch.Position.x < _swipeStartX)
+            {
+                if (PlayerSwipeLeftEvent != null)
+                    PlayerSwipeLeftEvent();
+            }
+            else if (PlayerSwipeRightEvent != null)
+            {
+                PlayerSwipeRightEvent();
+            }
+        }
+    }
+}

@@ -1,0 +1,171 @@
+// Stand-in for the Unity engine: placeholder art, clips and sounds. Nothing is drawn or heard; a
+// clip has a name and a length, and plays for that long in game time.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Texture : Object { }
+
+    public class Texture2D : Texture { }
+
+    public class Sprite : Object
+    {
+        public Bounds bounds { get { return new Bounds(Vector3.zero, Vector3.zero); } }
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
+        public Texture mainTexture { get; set; }
+        public Color color { get; set; } = Color.white;
+        public void SetTexture(string name, Texture value) { _textures[name] = value; }
+        public Texture GetTexture(string name) { return _textures.TryGetValue(name, out Texture t) ? t : null; }
+    }
+
+    public class Renderer : Component
+    {
+        Material _material;
+        public bool enabled { get; set; } = true;
+
+        /// <summary>This renderer's own material, made on first use as Unity does.</summary>
+        public Material material { get { return _material ?? (_material = new Material { name = name + " (Instance)" }); } set { _material = value; } }
+        public Material sharedMaterial { get { return material; } set { material = value; } }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class SkinnedMeshRenderer : Renderer { }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+        public void Clear() { }
+        public void Emit(int count) { }
+    }
+
+    public class AudioClip : Object
+    {
+        public AudioClip() { }
+        public AudioClip(string name, float length) { this.name = name; this.length = length; }
+        public float length { get; private set; } = 1f;
+    }
+
+    public class AudioSource : Behaviour, IFrameTicked
+    {
+        float _playedFor;
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public float volume { get; set; } = 1f;
+        public bool mute { get; set; }
+        public float pitch { get; set; } = 1f;
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = true; _playedFor = 0; }
+        public void Stop() { isPlaying = false; }
+        public void Pause() { isPlaying = false; }
+        public void PlayOneShot(AudioClip c) { clip = c; Play(); }
+
+        void IFrameTicked.Tick(float deltaTime)
+        {
+            if (!isPlaying || loop) return;
+            _playedFor += deltaTime;
+            if (clip == null || _playedFor >= clip.length) isPlaying = false;
+        }
+    }
+
+    public class AnimationClip : Object
+    {
+        public AnimationClip() { }
+        public AnimationClip(string name, float length) { this.name = name; this.length = length; }
+        public float length { get; private set; } = 1f;
+    }
+
+    public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
+
+    public class AnimationState
+    {
+        public AnimationClip clip;
+        public string name;
+        public float speed = 1f;
+        public float time;
+        public bool enabled;
+        public WrapMode wrapMode;
+        public float length { get { return clip.length; } }
+    }
+
+    public class Animation : Behaviour, IFrameTicked, IEnumerable
+    {
+        /// <summary>The clips, as the placeholder gives them (name:length).</summary>
+        public List<AnimationClip> clips = new List<AnimationClip>();
+        List<AnimationState> _states;
+
+        List<AnimationState> States
+        {
+            get
+            {
+                if (_states == null || _states.Count != clips.Count)
+                    _states = clips.Select(c => new AnimationState { clip = c, name = c.name }).ToList();
+                return _states;
+            }
+        }
+
+        public AnimationClip clip { get { return clips.FirstOrDefault(); } }
+        public WrapMode wrapMode { get; set; }
+
+        public AnimationState this[string name] { get { return States.FirstOrDefault(s => s.name == name); } }
+
+        public AnimationClip GetClip(string name) { return this[name]?.clip; }
+
+        public bool isPlaying { get { return States.Any(s => s.enabled); } }
+
+        public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
+
+        public bool Play() { return clip != null && Play(clip.name); }
+
+        public bool Play(string name)
+        {
+            AnimationState s = this[name];
+            if (s == null) return false;
+            foreach (AnimationState other in States) other.enabled = false;
+            s.enabled = true;
+            s.time = 0;
+            return true;
+        }
+
+        public void CrossFade(string name) { Play(name); }
+        public void CrossFade(string name, float fadeLength) { Play(name); }
+        public void PlayQueued(string name) { if (!isPlaying) Play(name); }
+        public void Stop() { foreach (AnimationState s in States) s.enabled = false; }
+        public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.enabled = false; }
+
+        void IFrameTicked.Tick(float deltaTime)
+        {
+            foreach (AnimationState s in States.Where(s => s.enabled))
+            {
+                s.time += deltaTime * s.speed;
+                if (s.time >= s.length && s.wrapMode != WrapMode.Loop && wrapMode != WrapMode.Loop) s.enabled = false;
+            }
+        }
+
+        public IEnumerator GetEnumerator() { return States.ToArray().GetEnumerator(); }
+    }
+
+    public class Animator : Behaviour
+    {
+        /// <summary>The states it knows, as the placeholder gives them (name:length).</summary>
+        public List<AnimationClip> clips = new List<AnimationClip>();
+        public float speed { get; set; } = 1f;
+
+        /// <summary>The state last played or faded to.</summary>
+        public string CurrentState { get; private set; }
+
+        public void Play(string stateName) { CurrentState = stateName; }
+        public void CrossFade(string stateName, float transitionDuration) { CurrentState = stateName; }
+        public void SetTrigger(string name) { }
+        public void SetBool(string name, bool value) { }
+    }
+}
