@@ -23,6 +23,7 @@ namespace JALRATRA{
 
 		void Update()
 		{
+			SceneLoader.Update();
 			AppJALRATRA.Instance.Update();
 		}
 
