@@ -52,11 +52,17 @@ namespace UnityEngine
         /// <summary>Loads a placeholder scene now: the objects are built, then woken in file order.</summary>
         public static void LoadScene(string sceneName)
         {
+            string file = Resources.Root + "/../Scenes/" + sceneName + ".scene";
+            if (!System.IO.File.Exists(file))
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded: it has no placeholder.");
+                return;
+            }
             foreach (GameObject root in _objects.Where(g => !g.destroyed && g.transform.parent == null && !g.keptOnLoad).ToArray())
                 DestroyNow(root);
             _objects.RemoveAll(g => g.destroyed);
             SceneName = sceneName;
-            List<GameObject> built = Placeholder.Load(Resources.Root + "/../Scenes/" + sceneName + ".scene");
+            List<GameObject> built = Placeholder.Load(file);
             Time.LevelLoaded();
             MakeLive(built);
         }
@@ -119,7 +125,7 @@ namespace UnityEngine
                 AsyncOperation op = _pendingOperation;
                 _pendingScene = null;
                 LoadScene(scene);
-                op.isDone = true;
+                op.isDone = SceneName == scene;
             }
         }
 
