@@ -42,6 +42,12 @@ namespace JALRATRA.Tests
             Supersonic.Agent.ShowFails = false;
             SetStatic(typeof(GameSDK.SDKModulesManager), "<Instance>k__BackingField", null);
             ObbFileLoaderSystem.isLoaded = false;
+            SystemInfo.graphicsDeviceName = "Stand-in Graphics";
+            GooglePlayDownloader.IsAndroid = false;
+            GooglePlayDownloader.ExpansionFolder = null;
+            GooglePlayDownloader.MainFile = null;
+            SetStatic(typeof(ChartboostConfig), "mInstance", null);
+            AndroidJavaObject.Calls.Clear();
             SetStatic(typeof(GooglePlayGames.PlayGamesPlatform), "_instance", null);
             Store.BillingService.AnswerPaidForTest(false);
         }

@@ -144,7 +144,8 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
-        public static string graphicsDeviceName { get { return "Stand-in Graphics"; } }
+        /// <summary>Stand-in setting: the GPU name (a test may name a "mali" device).</summary>
+        public static string graphicsDeviceName { get; set; } = "Stand-in Graphics";
     }
 
     /// <summary>
