@@ -40,7 +40,7 @@ namespace GooglePlayGames
         public void ShowLeaderboardUI(string boardId = null)
         {
             Shown = _best.Where(p => boardId == null || p.Key == boardId).Select(p => new LeaderboardEntry(p.Key, p.Value)).ToList();
-            foreach (LeaderboardEntry e in Shown) Debug.Log("Leaderboard " + e.BoardId + ": " + e.Score);
+            Debug.Log("Leaderboards shown: " + (Shown.Count == 0 ? "no scores yet" : string.Join(", ", Shown.Select(e => e.BoardId + " " + e.Score))));
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the billing service behind InAppPurchasesManager. It answers unpaid: a purchase
 // never succeeds and it knows no prices. Only a test's own call may make it answer paid. Like a
-// real store it answers a while later: one second of game time after the request.
+// real store it answers a while later: one second of unscaled game time after the request.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
