@@ -4,8 +4,8 @@ namespace JALRATRA
 {
     /// <summary>
     /// Turns the touch events into the game's input events. Taps and swipes over a minion's
-    /// collider raise PlayerHitColliderEvent with the minion's root and the hit object; every tap
-    /// raises PlayerTapEvent; a hold is the block. In the boss fight, a pause in the tapping raises
+    /// collider raise PlayerHitColliderEvent with the minion's root and the hit object; a hold is
+    /// the block. In the boss fight every tap raises PlayerTapEvent, a pause in the tapping raises
     /// PlayerIdleEvent and a longer one PlayerInactiveEvent. Input is turned on when a fight or the
     /// tutorial starts.
     /// </summary>
@@ -103,14 +103,17 @@ namespace JALRATRA
             }
         }
 
+        /// <summary>
+        /// A tap is the boss-fight combo only: its listeners animate the boss and the boss-fight
+        /// fighter and count the combo, none of which exists in the minion fight.
+        /// </summary>
         private void OnTap()
         {
-            if (_stateManager.GamePlayState == Enumerators.GamePlayState.FIGHT_WITH_BOSS)
-            {
-                _isComboRunning = true;
-                _isIdle = false;
-                _timeSinceTap = 0;
-            }
+            if (_stateManager.GamePlayState != Enumerators.GamePlayState.FIGHT_WITH_BOSS)
+                return;
+            _isComboRunning = true;
+            _isIdle = false;
+            _timeSinceTap = 0;
             if (PlayerTapEvent != null)
                 PlayerTapEvent();
         }

@@ -71,7 +71,10 @@ namespace UnityEngine
                 float along = Vector3.Dot(c - ray.origin, ray.direction);
                 float d2 = (c - ray.GetPoint(along)).sqrMagnitude;
                 if (d2 > Radius * Radius) continue;
-                float enter = along - (float)Math.Sqrt(Radius * Radius - d2);
+                float half = (float)Math.Sqrt(Radius * Radius - d2);
+                // A sphere wholly behind the ray's origin is not on the ray.
+                if (along + half < 0f) continue;
+                float enter = along - half;
                 if (enter < 0f) enter = 0f;
                 if (enter < best) { best = enter; hit = enter; }
                 if (HalfSegment == 0f) break;
