@@ -80,13 +80,6 @@ namespace JALRATRA
             _buttonShieldhUp.onClick.AddListener(() => OnClickShieldhUp());
             _buttonShieldDown.onClick.AddListener(() => OnClickShieldDown());
 
-            // Labels show the stock and loadout counts as they stand when Init runs, and the click
-            // handlers keep them in sync afterwards.
-            _textHealthUp.text = _playerManager.GetAllHealthUp.ToString();
-            _textShieldUp.text = _playerManager.GetAllShieldUp.ToString();
-            _textCurrentHealthUp.text = _playerManager.GetCurrentHealthUp.ToString();
-            _textCurrentShieldUp.text = _playerManager.GetCurrentShieldhUp.ToString();
-
             this.Hide();
         }
 
@@ -98,6 +91,12 @@ namespace JALRATRA
             // pressed on this screen.
             _popup.SetActive(true);
             (_stateManager as StateManager).backButtonState = Enumerators.BackButtonState.LOAD_OUT;
+            // Labels show the stock and loadout counts as they stand when the popup opens, and the
+            // click handlers keep them in sync afterwards.
+            _textHealthUp.text = _playerManager.GetAllHealthUp.ToString();
+            _textShieldUp.text = _playerManager.GetAllShieldUp.ToString();
+            _textCurrentHealthUp.text = _playerManager.GetCurrentHealthUp.ToString();
+            _textCurrentShieldUp.text = _playerManager.GetCurrentShieldhUp.ToString();
         }
         
         public void Hide()

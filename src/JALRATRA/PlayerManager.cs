@@ -667,7 +667,7 @@ namespace JALRATRA
         {
             // _belt and _playerLoadOutAnimator are only assigned in the LOADOUT_MENU scene setup,
             // so this must run after that scene is set up.
-            SkinnedMeshRenderer[] allMeshs = _belt.GetComponentsInChildren<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer[] allMeshs = _belt.GetComponentsInChildren<SkinnedMeshRenderer>(true);
             _player.transform.Find("BelvitoNew_LowRes:Belvito_Rig_TopNode_g/BelvitoNew_LowRes:Belvito/BelvitoNew_LowRes:ZBrushPolyMesh3D").GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture = GetPlayerTextures[GetCurrentTexture];
 
             // These are separate ifs, not else-ifs. With several belts owned, each one replays
