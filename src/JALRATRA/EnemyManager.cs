@@ -684,7 +684,7 @@ namespace JALRATRA
             // of them.
             _enemy.transform.position = _spawnPositions[UnityEngine.Random.Range(0, _spawnPositions.Length)].position;
 
-            _enemy.GetComponentInChildren<CapsuleCollider>().enabled = true;
+            _enemy.GetComponentInChildren<CapsuleCollider>(true).enabled = true;
 
             _enemyScript = _enemy.GetComponent<Enemy>();
             _enemyScript.anim = _enemy.GetComponent<Animation>();
@@ -853,7 +853,7 @@ namespace JALRATRA
             ++_currentWaveEnemyCounter;
             _enemy.transform.position = _spawnPositions[UnityEngine.Random.Range(0, _spawnPositions.Length)].position;
 
-            _enemy.GetComponentInChildren<CapsuleCollider>().enabled = true;
+            _enemy.GetComponentInChildren<CapsuleCollider>(true).enabled = true;
             _enemyScript = _enemy.GetComponent<Enemy>();
             _enemyScript.anim = _enemy.GetComponent<Animation>();
             _enemyScript._myTransform = _enemy.transform;

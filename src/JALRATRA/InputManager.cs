@@ -4,9 +4,9 @@ namespace JALRATRA
 {
     /// <summary>
     /// Turns the touch events into the game's input events. Taps and swipes over a minion's
-    /// collider raise PlayerHitColliderEvent with the minion's root and the hit object; every tap
-    /// raises PlayerTapEvent; a hold is the block. In the boss fight, a pause in the tapping raises
-    /// PlayerIdleEvent and a longer one PlayerInactiveEvent. Input is turned on when a fight or the
+    /// collider raise PlayerHitColliderEvent with the minion's root and the hit object; a hold is
+    /// the block. In the boss fight, every tap raises PlayerTapEvent (the combo), a pause in the
+    /// tapping raises PlayerIdleEvent and a longer one PlayerInactiveEvent. Input is turned on when a fight or the
     /// tutorial starts.
     /// </summary>
     public class InputManager : IService, IInputManager
@@ -110,9 +110,9 @@ namespace JALRATRA
                 _isComboRunning = true;
                 _isIdle = false;
                 _timeSinceTap = 0;
+                if (PlayerTapEvent != null)
+                    PlayerTapEvent();
             }
-            if (PlayerTapEvent != null)
-                PlayerTapEvent();
         }
 
         /// <summary>
