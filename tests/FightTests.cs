@@ -209,6 +209,7 @@ namespace JALRATRA.Tests
                 Assert.Equal(1, Enemies.GetEnemyTypeSwitcher);
                 Assert.Equal(0, Enemies.GainedGems);
                 Assert.Equal(0, Enemies.BossKOCounter);
+                Assert.Equal(0, Player.GetLevelXP);
                 Assert.Equal(Enumerators.GamePlayState.PAUSE, State.GamePlayState);
                 Assert.True(Until(game, () => State.GamePlayState == Enumerators.GamePlayState.FIGHT_WITH_MINIONS, 6));
                 Assert.Equal("MannyMinion", First(game, m => true).name);
@@ -313,7 +314,7 @@ namespace JALRATRA.Tests
         }
 
         [Fact]
-        public void ARedBeltDoublesTheFightsXPAndBossKO()
+        public void ARedBeltDoublesXPAndScoreAndFightAgainStartsAfresh()
         {
             using (GameHarness game = Fight("{\"level\":2,\"isGetRedTrousers\":true,\"isGetRedShoes\":true,\"isGetRedGlowes\":true,\"isTutorialCompleted\":true,\"isFirstStart\":false}"))
             {
@@ -326,6 +327,12 @@ namespace JALRATRA.Tests
                 JObject saved = JObject.Parse(File.ReadAllText(game.SaveFile));
                 Assert.Equal(2, (int)saved["expirience"]);
                 Assert.True((bool)saved["isGetRedBelt"]);
+
+                game.Do("click Button_FightAgain", "wait 0.5");
+                Assert.False(GameHarness.Shown("GameOverPopup(Clone)"));
+                Assert.Equal("0", GameHarness.TextAt("Text_KoScore"));
+                Assert.Equal(5, Player.GetLives);
+                Assert.True(Until(game, () => Minions().Count > 0, 3));
             }
         }
     }
