@@ -6,8 +6,8 @@ namespace JALRATRA
     /// Turns the touch events into the game's input events. Taps and swipes over a minion's
     /// collider raise PlayerHitColliderEvent with the minion's root and the hit object; a hold is
     /// the block. In the boss fight, every tap raises PlayerTapEvent (the combo), a pause in the
-    /// tapping raises PlayerIdleEvent and a longer one PlayerInactiveEvent. Input is turned on when a fight or the
-    /// tutorial starts.
+    /// tapping raises PlayerIdleEvent and a longer one PlayerInactiveEvent. Input is turned on
+    /// when a fight or the tutorial starts.
     /// </summary>
     public class InputManager : IService, IInputManager
     {
