@@ -145,7 +145,10 @@ namespace UnityEngine
             Application.quitRequested = true;
         }
 
-        /// <summary>The active UI under each Canvas (texts, buttons, toggles, sliders) and the OnGUI labels.</summary>
+        /// <summary>
+        /// The active UI under each Canvas (texts, buttons, toggles, sliders), the objects with a
+        /// collider that the main camera shows, with their screen points, and the OnGUI labels.
+        /// </summary>
         public static string Screen()
         {
             StringWriter w = new StringWriter();
@@ -163,6 +166,15 @@ namespace UnityEngine
                     Slider s = go.GetComponent<Slider>();
                     if (s != null) parts.Add("[slider " + s.value.ToString(Inv) + " of " + s.minValue.ToString(Inv) + ".." + s.maxValue.ToString(Inv) + "]");
                     if (parts.Count > 0) w.WriteLine(go.transform.Path() + " " + string.Join(" ", parts));
+                }
+            Camera cam = Camera.main;
+            if (cam != null)
+                foreach (GameObject root in Runtime.LiveObjects().Where(g => g.transform.parent == null && g.activeInHierarchy))
+                {
+                    Collider c = root.GetComponentsInChildren<Collider>().FirstOrDefault(x => x.enabled);
+                    if (c == null) continue;
+                    Vector3 p = cam.WorldToScreenPoint(c.WorldCenter);
+                    if (p.z > 0) w.WriteLine("Seen " + root.name + " at " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
                 }
             foreach (string d in GUILayout.Drawn) w.WriteLine("OnGUI " + d.Replace("\n", "\\n"));
             return w.ToString();
