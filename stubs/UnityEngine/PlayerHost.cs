@@ -145,7 +145,7 @@ namespace UnityEngine
             Application.quitRequested = true;
         }
 
-        /// <summary>The active UI under each Canvas (texts, buttons, toggles, sliders) and the OnGUI labels.</summary>
+        /// <summary>The active UI under each Canvas (texts, images with their sprite, buttons, toggles, sliders) and the OnGUI labels.</summary>
         public static string Screen()
         {
             StringWriter w = new StringWriter();
@@ -156,6 +156,8 @@ namespace UnityEngine
                     List<string> parts = new List<string>();
                     Text t = go.GetComponent<Text>();
                     if (t != null && t.enabled) parts.Add("\"" + t.text.Replace("\n", "\\n") + "\"");
+                    Image im = go.GetComponent<Image>();
+                    if (im != null && im.enabled && im.sprite != null) parts.Add("[image " + im.sprite.name + "]");
                     Button b = go.GetComponent<Button>();
                     if (b != null) parts.Add(b.interactable ? "[button]" : "[button, disabled]");
                     Toggle tg = go.GetComponent<Toggle>();
