@@ -146,8 +146,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The active UI under each Canvas (texts, buttons, toggles, sliders), the objects with a
-        /// collider that the main camera shows, with their screen points, and the OnGUI labels.
+        /// The active UI under each Canvas (texts, images with their sprite, buttons, toggles,
+        /// sliders), the objects with a collider that the main camera shows, with their screen
+        /// points, and the OnGUI labels.
         /// </summary>
         public static string Screen()
         {
@@ -159,6 +160,8 @@ namespace UnityEngine
                     List<string> parts = new List<string>();
                     Text t = go.GetComponent<Text>();
                     if (t != null && t.enabled) parts.Add("\"" + t.text.Replace("\n", "\\n") + "\"");
+                    Image im = go.GetComponent<Image>();
+                    if (im != null && im.enabled && im.sprite != null) parts.Add("[image " + im.sprite.name + "]");
                     Button b = go.GetComponent<Button>();
                     if (b != null) parts.Add(b.interactable ? "[button]" : "[button, disabled]");
                     Toggle tg = go.GetComponent<Toggle>();
