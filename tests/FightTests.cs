@@ -195,6 +195,21 @@ namespace JALRATRA.Tests
         }
 
         [Fact]
+        public void TheTwelfthBossGivesFiveGems()
+        {
+            using (GameHarness game = Fight())
+            {
+                Enemies.CurrentWaveNumber = 12;
+                Enemies.KilledEnemies = 125;
+                game.Do("wait 0.1", "click Placeholder_0", "wait 1.1", "click Placeholder_0");
+                for (int i = 0; i < 300 && Time.timeScale > 0; i++) game.Do("tap 640 300");
+                game.Do("wait 1.1", "click Placeholder_3");
+                Assert.Equal("+5", GameHarness.TextAt("Text_gainedGems"));
+                Assert.Equal(5, Enemies.GainedGems);
+            }
+        }
+
+        [Fact]
         public void TooFewBossTapsKnockThePlayerOutAndAReviveSkipsThatBoss()
         {
             using (GameHarness game = Fight())

@@ -1350,7 +1350,6 @@ namespace JALRATRA
                 _boss.SetActive(false);
 
                 ++KOCounter;
-                ++_gainedGems;
 
                 PlayerEarnedGems = 1;
 
@@ -1360,6 +1359,7 @@ namespace JALRATRA
                 {
                     PlayerEarnedGems = 5;         //дается 5 камней
                 }
+                _gainedGems += PlayerEarnedGems;
 
                 ++CurrentWaveNumber;
 
