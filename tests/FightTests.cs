@@ -178,9 +178,11 @@ namespace JALRATRA.Tests
 
                 for (int i = 0; i < 40; i++) game.Do("tap 640 300");
                 Assert.Equal("40", GameHarness.TextAt("Text_ComboScore"));
-                for (int i = 0; i < 300 && Time.timeScale > 0; i++) game.Do("tap 640 300");
+                // A winning combo stands though the tapping stops before the round ends.
+                Assert.True(Until(game, () => Time.timeScale == 0, 10));
+                Assert.Equal(5, Player.GetLives);
                 Assert.True(GameHarness.Shown("BossGamePage(Clone)/Panel/Placeholder_3"));
-                Assert.True(Enemies.BossKOCounter > 40);
+                Assert.Equal(40, Enemies.BossKOCounter);
                 Assert.Equal(1 + 2 * Enemies.BossKOCounter, Player.GetLevelXP);
 
                 game.Do("wait 1.1", "click Placeholder_3");

@@ -74,11 +74,21 @@ namespace JALRATRA.Tests
                 GameHarness.Get<IStateManager>().GamePlayState = Enumerators.GamePlayState.FIGHT_WITH_BOSS;
                 game.Do("tap 100 100");
                 Assert.Equal(new object[] { "tap" }, seen);
-                // A pause in the tapping is the combo's idle, a longer one the player's inactivity.
+                // A pause in the tapping is the combo's idle; a player who tapped is never inactive.
                 game.Do("wait 0.6");
                 Assert.Equal(new object[] { "tap", "idle" }, seen);
-                game.Do("wait 2");
-                Assert.Equal(new object[] { "tap", "idle", "inactive" }, seen);
+                game.Do("wait 6");
+                Assert.Equal(new object[] { "tap", "idle" }, seen);
+                seen.Clear();
+
+                // A boss fight with no tap at all makes the player inactive after 5 s, once.
+                GameHarness.Get<IStateManager>().GamePlayState = Enumerators.GamePlayState.PAUSE;
+                game.Do("wait 0.1");
+                GameHarness.Get<IStateManager>().GamePlayState = Enumerators.GamePlayState.FIGHT_WITH_BOSS;
+                game.Do("wait 4.8");
+                Assert.Empty(seen);
+                game.Do("wait 6");
+                Assert.Equal(new object[] { "inactive" }, seen);
             }
         }
 

@@ -6,8 +6,8 @@ namespace JALRATRA
     /// Turns the touch events into the game's input events. Taps and swipes over a minion's
     /// collider raise PlayerHitColliderEvent with the minion's root and the hit object; a hold is
     /// the block. In the boss fight every tap raises PlayerTapEvent, a pause in the tapping raises
-    /// PlayerIdleEvent and a longer one PlayerInactiveEvent. Input is turned on when a fight or the
-    /// tutorial starts.
+    /// PlayerIdleEvent, and a player who has not tapped at all for a while raises
+    /// PlayerInactiveEvent. Input is turned on when a fight or the tutorial starts.
     /// </summary>
     public class InputManager : IService, IInputManager
     {
@@ -29,9 +29,10 @@ namespace JALRATRA
         private const float _IDLE_INTERVAL = 0.5f;
 
         /// <summary>
-        /// In seconds after the pause: the player counts as inactive after this much more.
+        /// In seconds: a player who has not tapped since the boss fight began counts as inactive
+        /// after this long.
         /// </summary>
-        private const float _INACTIVE_INTERVAL = 2f;
+        private const float _INACTIVE_INTERVAL = 5f;
 
         public bool _isInputEnabled;
 
@@ -40,7 +41,8 @@ namespace JALRATRA
         private bool _isHolding;
         private float _swipeStartX;
         private float _timeSinceTap;
-        private bool _isComboRunning;
+        private bool _isBossFight;
+        private bool _hasTapped;
         private bool _isIdle;
 
         public bool IsInputEnabled
@@ -66,17 +68,22 @@ namespace JALRATRA
         }
 
         /// <summary>
-        /// Counts the pauses of a boss-fight combo: idle once the taps stop, inactive if they stay
-        /// stopped.
+        /// Times the boss fight's tapping: idle once the taps pause, inactive once when no tap
+        /// has come since the fight began.
         /// </summary>
         public void Update()
         {
-            if (!_isComboRunning)
-                return;
             if (_stateManager.GamePlayState != Enumerators.GamePlayState.FIGHT_WITH_BOSS)
             {
-                _isComboRunning = false;
+                _isBossFight = false;
                 return;
+            }
+            if (!_isBossFight)
+            {
+                _isBossFight = true;
+                _hasTapped = false;
+                _isIdle = true;
+                _timeSinceTap = 0;
             }
             _timeSinceTap += Time.deltaTime;
             if (!_isIdle && _timeSinceTap > _IDLE_INTERVAL)
@@ -85,9 +92,9 @@ namespace JALRATRA
                 if (PlayerIdleEvent != null)
                     PlayerIdleEvent();
             }
-            else if (_isIdle && _timeSinceTap > _IDLE_INTERVAL + _INACTIVE_INTERVAL)
+            else if (!_hasTapped && _timeSinceTap > _INACTIVE_INTERVAL)
             {
-                _isComboRunning = false;
+                _hasTapped = true;
                 if (PlayerInactiveEvent != null)
                     PlayerInactiveEvent();
             }
@@ -96,7 +103,6 @@ namespace JALRATRA
         private void OnStateChange(Enumerators.ApplicationState state)
         {
             _isHolding = false;
-            _isComboRunning = false;
             if (state == Enumerators.ApplicationState.GAME || state == Enumerators.ApplicationState.TUTORIAL)
             {
                 _isInputEnabled = true;
@@ -111,7 +117,7 @@ namespace JALRATRA
         {
             if (_stateManager.GamePlayState != Enumerators.GamePlayState.FIGHT_WITH_BOSS)
                 return;
-            _isComboRunning = true;
+            _hasTapped = true;
             _isIdle = false;
             _timeSinceTap = 0;
             if (PlayerTapEvent != null)
