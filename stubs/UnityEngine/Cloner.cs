@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent)
+        internal static Object Instantiate(Object original)
         {
             if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
@@ -21,14 +21,13 @@ namespace UnityEngine
             copy.name = source.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in map.ToArray())
                 if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
-            if (parent != null) copy.transform.SetParent(parent, false);
             Runtime.MakeLive(built);
             return original is GameObject ? copy : map[original];
         }
 
         static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map, List<GameObject> built)
         {
-            GameObject go = new GameObject(source.name, true) { tag = source.tag, layer = source.layer, activeSelfValue = source.activeSelf };
+            GameObject go = new GameObject(source.name, true) { tag = source.tag, activeSelfValue = source.activeSelf };
             built.Add(go);
             map[source] = go;
             if (source.transform.GetType() != typeof(Transform)) go.SetTransform((Transform)Activator.CreateInstance(source.transform.GetType(), true));

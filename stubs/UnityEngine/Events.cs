@@ -45,8 +45,6 @@ namespace UnityEngine.Events
 
         internal void AddPersistent(PersistentCall call) { persistent.Add(call); }
 
-        public int GetPersistentEventCount() { return persistent.Count; }
-
         /// <summary>A copy for Instantiate: the persistent listeners with their targets mapped, no runtime ones.</summary>
         internal UnityEventBase CopyPersistent(Dictionary<Object, Object> map)
         {
@@ -67,7 +65,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> _listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
         public void RemoveAllListeners() { _listeners.Clear(); }
 
         public void Invoke()
@@ -82,7 +79,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { _listeners.Remove(call); }
         public void RemoveAllListeners() { _listeners.Clear(); }
 
         public void Invoke(T0 arg0)

@@ -19,9 +19,7 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
         public Texture mainTexture { get; set; }
-        public Color color { get; set; } = Color.white;
         public void SetTexture(string name, Texture value) { _textures[name] = value; }
-        public Texture GetTexture(string name) { return _textures.TryGetValue(name, out Texture t) ? t : null; }
     }
 
     public class Renderer : Component
@@ -31,20 +29,14 @@ namespace UnityEngine
 
         /// <summary>This renderer's own material, made on first use as Unity does.</summary>
         public Material material { get { return _material ?? (_material = new Material { name = name + " (Instance)" }); } set { _material = value; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
     }
-
-    public class MeshRenderer : Renderer { }
 
     public class SkinnedMeshRenderer : Renderer { }
 
+    /// <summary>A particle effect; nothing is drawn, so stopping it has nothing to stop.</summary>
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Clear() { }
-        public void Emit(int count) { }
+        public void Stop() { }
     }
 
     public class AudioClip : Object
@@ -60,14 +52,9 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
-        public bool mute { get; set; }
-        public float pitch { get; set; } = 1f;
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; _playedFor = 0; }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void PlayOneShot(AudioClip c) { clip = c; Play(); }
 
         void IFrameTicked.Tick(float deltaTime)
         {
@@ -84,8 +71,6 @@ namespace UnityEngine
         public float length { get; private set; } = 1f;
     }
 
-    public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
-
     public class AnimationState
     {
         public AnimationClip clip;
@@ -93,7 +78,6 @@ namespace UnityEngine
         public float speed = 1f;
         public float time;
         public bool enabled;
-        public WrapMode wrapMode;
         public float length { get { return clip.length; } }
     }
 
@@ -113,8 +97,6 @@ namespace UnityEngine
             }
         }
 
-        public AnimationClip clip { get { return clips.FirstOrDefault(); } }
-        public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string name] { get { return States.FirstOrDefault(s => s.name == name); } }
 
@@ -123,8 +105,6 @@ namespace UnityEngine
         public bool isPlaying { get { return States.Any(s => s.enabled); } }
 
         public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-
-        public bool Play() { return clip != null && Play(clip.name); }
 
         public bool Play(string name)
         {
@@ -138,7 +118,6 @@ namespace UnityEngine
 
         public void CrossFade(string name) { Play(name); }
         public void CrossFade(string name, float fadeLength) { Play(name); }
-        public void PlayQueued(string name) { if (!isPlaying) Play(name); }
         public void Stop() { foreach (AnimationState s in States) s.enabled = false; }
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.enabled = false; }
 
@@ -147,7 +126,7 @@ namespace UnityEngine
             foreach (AnimationState s in States.Where(s => s.enabled))
             {
                 s.time += deltaTime * s.speed;
-                if (s.time >= s.length && s.wrapMode != WrapMode.Loop && wrapMode != WrapMode.Loop) s.enabled = false;
+                if (s.time >= s.length) s.enabled = false;
             }
         }
 
@@ -158,14 +137,10 @@ namespace UnityEngine
     {
         /// <summary>The states it knows, as the placeholder gives them (name:length).</summary>
         public List<AnimationClip> clips = new List<AnimationClip>();
-        public float speed { get; set; } = 1f;
-
         /// <summary>The state last played or faded to.</summary>
         public string CurrentState { get; private set; }
 
         public void Play(string stateName) { CurrentState = stateName; }
         public void CrossFade(string stateName, float transitionDuration) { CurrentState = stateName; }
-        public void SetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
     }
 }

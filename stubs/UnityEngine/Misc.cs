@@ -8,7 +8,6 @@ namespace UnityEngine
     [Serializable]
     public class GUIStyle
     {
-        public int fontSize;
     }
 
     /// <summary>
@@ -53,20 +52,17 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     /// <summary>Loads a file:// address from this machine; anything else fails (no network here).</summary>
     public class WWW : IDisposable
     {
-        public string url { get; private set; }
         public string error { get; private set; }
         public byte[] bytes { get; private set; }
         public bool isDone { get; private set; }
 
         public WWW(string url)
         {
-            this.url = url;
             if (url.StartsWith("file://"))
             {
                 string path = url.Substring("file://".Length);

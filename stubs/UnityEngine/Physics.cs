@@ -49,7 +49,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public Vector3 center { get; set; }
 
         internal Vector3 WorldCenter { get { return transform.position + transform.rotation * center; } }
@@ -89,18 +88,6 @@ namespace UnityEngine
         public float height { get; set; } = 2f;
         internal override float Radius { get { return radius; } }
         internal override float HalfSegment { get { return Math.Max(0f, height / 2f - radius); } }
-    }
-
-    public class SphereCollider : Collider
-    {
-        public float radius { get; set; } = 0.5f;
-        internal override float Radius { get { return radius; } }
-    }
-
-    public class BoxCollider : Collider
-    {
-        public Vector3 size { get; set; } = Vector3.one;
-        internal override float Radius { get { return Math.Max(size.x, Math.Max(size.y, size.z)) / 2f; } }
     }
 
     public static class Physics

@@ -110,7 +110,6 @@ namespace UnityEngine
                 if (b.isActiveAndEnabled) Send(b, "OnGUI");
             GUILayout.EndFrame();
             EndFrame();
-            Input.EndFrame();
             FrameEnded?.Invoke();
         }
 
@@ -257,11 +256,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine co in _coroutines) if (co.owner == owner) co.finished = true;
-        }
-
         static void StepCoroutines()
         {
             foreach (Coroutine co in _coroutines.ToArray())
@@ -270,7 +264,6 @@ namespace UnityEngine
                 if (co.waitFor is WaitForSeconds && Time.time < co.resumeAt) continue;
                 if (co.waitFor is WWW www && !www.isDone) continue;
                 if (co.waitFor is AsyncOperation op && !op.isDone) continue;
-                if (co.waitFor is Coroutine inner && !inner.finished) continue;
                 Advance(co);
             }
             _coroutines.RemoveAll(c => c.finished);

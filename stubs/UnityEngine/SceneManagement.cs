@@ -12,9 +12,5 @@ namespace UnityEngine.SceneManagement
             Runtime.RequestScene(sceneName, op);
             return op;
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-
-        public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName); }
     }
 }

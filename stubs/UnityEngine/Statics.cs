@@ -49,7 +49,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly bool[] _held = new bool[3], _down = new bool[3], _up = new bool[3], _pressNext = new bool[3], _releaseNext = new bool[3];
+        static readonly bool[] _held = new bool[3], _down = new bool[3], _pressNext = new bool[3], _releaseNext = new bool[3];
 
         public static Vector3 mousePosition { get; set; }
         public static Touch[] touches { get; set; } = new Touch[0];
@@ -57,7 +57,6 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) { return _held[button]; }
         public static bool GetMouseButtonDown(int button) { return _down[button]; }
-        public static bool GetMouseButtonUp(int button) { return _up[button]; }
 
         /// <summary>The host presses a mouse button; it counts as down from the next frame.</summary>
         public static void PressMouse(int button) { _pressNext[button] = true; }
@@ -70,25 +69,19 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++)
             {
                 bool press = _pressNext[i], release = _releaseNext[i];
-                _pressNext[i] = _releaseNext[i] = _down[i] = _up[i] = false;
+                _pressNext[i] = _releaseNext[i] = _down[i] = false;
                 if (press && !_held[i])
                 {
                     _down[i] = _held[i] = true;
                     _releaseNext[i] = release;
                 }
-                else if (release && _held[i])
-                {
-                    _up[i] = true;
-                    _held[i] = false;
-                }
+                else if (release) _held[i] = false;
             }
         }
 
-        internal static void EndFrame() { }
-
         internal static void Reset()
         {
-            for (int i = 0; i < 3; i++) _held[i] = _down[i] = _up[i] = _pressNext[i] = _releaseNext[i] = false;
+            for (int i = 0; i < 3; i++) _held[i] = _down[i] = _pressNext[i] = _releaseNext[i] = false;
             mousePosition = Vector3.zero;
             touches = new Touch[0];
         }
@@ -100,8 +93,6 @@ namespace UnityEngine
         public static int height { get { return 720; } }
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer, WindowsEditor }
-
     public static class Application
     {
         /// <summary>The setting that moves the save folder.</summary>
@@ -109,7 +100,6 @@ namespace UnityEngine
         internal static bool quitRequested;
 
         public static bool isMobilePlatform { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
         public static string persistentDataPath
         {
@@ -123,10 +113,6 @@ namespace UnityEngine
             }
         }
 
-        public static void Quit() { quitRequested = true; }
-
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-
         internal static void ResetQuit() { quitRequested = false; }
     }
 
@@ -136,7 +122,6 @@ namespace UnityEngine
         public static TextWriter Output { get; set; } = Console.Error;
 
         public static void Log(object message) { Output.WriteLine(message); }
-        public static void LogWarning(object message) { Output.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Output.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { Output.WriteLine("Exception: " + e); }
     }
@@ -207,14 +192,5 @@ namespace UnityEngine
                     return null;
             }
         }
-    }
-
-    public static class PlayerPrefs
-    {
-        static readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-        public static int GetInt(string key, int defaultValue = 0) { return _values.TryGetValue(key, out object v) ? (int)v : defaultValue; }
-        public static void SetInt(string key, int value) { _values[key] = value; }
-        public static bool HasKey(string key) { return _values.ContainsKey(key); }
-        public static void Save() { }
     }
 }

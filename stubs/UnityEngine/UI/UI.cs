@@ -15,19 +15,12 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public Sprite overrideSprite;
         public float fillAmount = 1f;
-    }
-
-    public class RawImage : Graphic
-    {
-        public Texture texture;
     }
 
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Selectable : MonoBehaviour
@@ -67,8 +60,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-
-        public float normalizedValue { get { return maxValue == minValue ? 0 : (value - minValue) / (maxValue - minValue); } }
     }
 
     public class Toggle : Selectable
@@ -102,8 +93,6 @@ namespace UnityEngine.UI
         {
             foreach (Toggle t in Members().Where(t => t != on && t.isOn)) t.isOn = false;
         }
-
-        public bool AnyTogglesOn() { return Members().Any(t => t.isOn); }
 
         IEnumerable<Toggle> Members()
         {
