@@ -73,7 +73,7 @@ namespace JALRATRA.Tests
                 game.Do("wait 0.55");
                 Assert.Equal("50", GameHarness.TextAt("Text_KoSFinalScore"));
                 Assert.Equal("50", GameHarness.TextAt("Text_KoBestScore"));
-                Assert.True(GameHarness.Shown("Image_New/Text_New") && GameHarness.Shown("Image_Best/Text_Best"));
+                Assert.True(GameHarness.Shown("MiniGameOverPopup(Clone)/Image_New") && GameHarness.Shown("MiniGameOverPopup(Clone)/Image_Best"));
                 JObject saved = JObject.Parse(File.ReadAllText(game.SaveFile));
                 Assert.Equal(50, (int)saved["ko"]);
                 Assert.Equal(50, (int)saved["miniGameBestKO"]);
@@ -87,7 +87,7 @@ namespace JALRATRA.Tests
                     WaitForGameOver(game);
                     Assert.Equal("0", GameHarness.TextAt("Text_KoSFinalScore"));
                     Assert.Equal("50", GameHarness.TextAt("Text_KoBestScore"));
-                    Assert.False(GameHarness.Shown("Image_New/Text_New"));
+                    Assert.False(GameHarness.Shown("MiniGameOverPopup(Clone)/Image_New"));
                 }
                 Assert.Equal(1, interstitials);
                 Assert.Equal("4", GameHarness.TextAt("Text_ToAdValue"));

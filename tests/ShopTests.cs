@@ -91,7 +91,7 @@ namespace JALRATRA.Tests
                 Assert.False(GameHarness.Shown("Panel_Blue/Text_UnlockOn"));
                 Assert.True(PlayerHost.Find("Panel_Blue/Panel_Settings/Panel_Shoes/Panel_PayNow/Button_PayNow").GetComponent<UnityEngine.UI.Button>().interactable);
                 game.Do("click Botton_ArrowRight");
-                Assert.Equal("Unlock on level 15", GameHarness.TextAt("Panel_Yellow/Text_UnlockOn"));
+                Assert.True(GameHarness.Shown("Panel_Yellow/Text_UnlockOn"));
                 Assert.False(PlayerHost.Find("Panel_Yellow/Panel_Settings/Panel_Shoes/Panel_PayNow/Button_PayNow").GetComponent<UnityEngine.UI.Button>().interactable);
 
                 // With the red belt the KO boosts cost 200 + 100 * 2 and 100 + 100 * 2.

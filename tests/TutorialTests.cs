@@ -50,7 +50,7 @@ namespace JALRATRA.Tests
             return done();
         }
 
-        static bool Note(string name) { return GameHarness.Shown("Tutorial" + name + "Popup(Clone)/Text_Message"); }
+        static bool Note(string name) { return GameHarness.Shown("Tutorial" + name + "Popup(Clone)"); }
 
         [Fact]
         public void TheTutorialRunsThroughItsPhasesToTheFinishedNoteAndIsSaved()

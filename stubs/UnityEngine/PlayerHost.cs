@@ -146,8 +146,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The active UI under each Canvas (texts, images with their sprite, buttons, toggles,
-        /// sliders), the objects with a collider that the main camera shows, with their screen
+        /// The active UI under each Canvas (its pages and popups; texts, images with their sprite,
+        /// buttons, toggles, sliders), the objects with a collider that the main camera shows, with their screen
         /// points, and the OnGUI labels.
         /// </summary>
         public static string Screen()
@@ -168,7 +168,7 @@ namespace UnityEngine
                     if (tg != null) parts.Add(tg.isOn ? "[toggle on]" : "[toggle off]");
                     Slider s = go.GetComponent<Slider>();
                     if (s != null) parts.Add("[slider " + s.value.ToString(Inv) + " of " + s.minValue.ToString(Inv) + ".." + s.maxValue.ToString(Inv) + "]");
-                    if (parts.Count > 0) w.WriteLine(go.transform.Path() + " " + string.Join(" ", parts));
+                    if (parts.Count > 0 || go.transform.parent == canvas.transform) w.WriteLine((go.transform.Path() + " " + string.Join(" ", parts)).TrimEnd());
                 }
             Camera cam = Camera.main;
             if (cam != null)
