@@ -161,7 +161,7 @@ namespace UnityEngine
                     Text t = go.GetComponent<Text>();
                     if (t != null && t.enabled) parts.Add("\"" + t.text.Replace("\n", "\\n") + "\"");
                     Image im = go.GetComponent<Image>();
-                    if (im != null && im.enabled && im.sprite != null) parts.Add("[image " + im.sprite.name + "]");
+                    if (im != null && im.enabled && im.sprite != null) parts.Add("[image " + im.sprite.name + " at " + Mathf.RoundToInt(go.transform.localPosition.x) + " " + Mathf.RoundToInt(go.transform.localPosition.y) + "]");
                     Button b = go.GetComponent<Button>();
                     if (b != null) parts.Add(b.interactable ? "[button]" : "[button, disabled]");
                     Toggle tg = go.GetComponent<Toggle>();
