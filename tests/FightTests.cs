@@ -27,22 +27,7 @@ namespace JALRATRA.Tests
             return game;
         }
 
-        /// <summary>The minions on their way, as EnemyManager lists them.</summary>
-        static List<GameObject> Minions()
-        {
-            object enemyManager = Enemies;
-            return (List<GameObject>)enemyManager.GetType().GetProperty("GetEnemiesList").GetValue(enemyManager) ?? new List<GameObject>();
-        }
-
         static bool Punchable(GameObject minion) { return minion.GetComponent<Enemy>().currentWayPoint >= 3; }
-
-        /// <summary>Taps where the camera shows the minion's collider.</summary>
-        static void Tap(GameHarness game, GameObject minion)
-        {
-            CapsuleCollider body = minion.GetComponentInChildren<CapsuleCollider>();
-            Vector3 p = Camera.main.WorldToScreenPoint(body.transform.TransformPoint(body.center));
-            game.Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
-        }
 
         /// <summary>Runs the game in steps of 0.1 s until the condition holds, punching the ready minions if asked.</summary>
         static bool Until(GameHarness game, Func<bool> done, float seconds = 60, bool punch = false)
@@ -50,7 +35,7 @@ namespace JALRATRA.Tests
             for (float t = 0; t < seconds && !done(); t += 0.1f)
             {
                 if (punch)
-                    foreach (GameObject m in Minions().Where(m => Punchable(m) && !m.name.Contains("Bomb")).ToArray()) Tap(game, m);
+                    foreach (GameObject m in GameHarness.Minions().Where(m => Punchable(m) && !m.name.Contains("Bomb")).ToArray()) game.Tap(m);
                 game.Do("wait 0.1");
             }
             return done();
@@ -58,8 +43,8 @@ namespace JALRATRA.Tests
 
         static GameObject First(GameHarness game, Func<GameObject, bool> which, bool punch = false)
         {
-            Assert.True(Until(game, () => Minions().Any(which), 60, punch));
-            return Minions().First(which);
+            Assert.True(Until(game, () => GameHarness.Minions().Any(which), 60, punch));
+            return GameHarness.Minions().First(which);
         }
 
         static void Die(GameHarness game)
@@ -80,10 +65,10 @@ namespace JALRATRA.Tests
                 Assert.False(GameHarness.Shown("BeforeWaveStartPopUp(Clone)"));
 
                 GameObject minion = First(game, Punchable);
-                Tap(game, minion);
+                game.Tap(minion);
                 Assert.Equal("1", GameHarness.TextAt("Text_KoScore"));
                 Assert.Equal(1f, PlayerHost.Find("Slider_Khanage").GetComponent<Slider>().value);
-                Assert.DoesNotContain(minion, Minions());
+                Assert.DoesNotContain(minion, GameHarness.Minions());
 
                 Assert.True(Until(game, () => Player.GetLives == 4));
                 Assert.False(Pip(5));
@@ -140,10 +125,10 @@ namespace JALRATRA.Tests
             {
                 Enemies.CurrentWaveNumber = wave;
                 List<float> spawns = new List<float>();
-                for (int count = Minions().Count; spawns.Count < 3; count = Minions().Count)
+                for (int count = GameHarness.Minions().Count; spawns.Count < 3; count = GameHarness.Minions().Count)
                 {
                     game.Do("wait 0");
-                    if (Minions().Count > count) spawns.Add(Time.time);
+                    if (GameHarness.Minions().Count > count) spawns.Add(Time.time);
                 }
                 Assert.InRange(spawns[2] - spawns[1], delay - 0.01f, delay + 2 * Runtime.FrameStep);
 
@@ -166,7 +151,7 @@ namespace JALRATRA.Tests
                 GameObject runner = First(game, m => m.GetComponent<Enemy>().currentWayPoint == 4);
                 Assert.Equal(6.125f, runner.GetComponent<Enemy>().speed);
                 Enemies.KilledEnemies = 29;
-                Tap(game, runner);
+                game.Tap(runner);
                 game.Do("wait 0.1");
                 Assert.True(GameHarness.Shown("BossGamePage(Clone)/Panel/Placeholder_0"));
                 Assert.Equal(0f, Time.timeScale);
@@ -273,7 +258,7 @@ namespace JALRATRA.Tests
                 GameObject runner = First(game, m => m.GetComponent<Enemy>().currentWayPoint == 4);
                 game.Do("click Buttom_Shield");
                 Assert.True(Player.GetIsShieldPoweredUp);
-                Assert.True(Until(game, () => !Minions().Contains(runner), 3));
+                Assert.True(Until(game, () => !GameHarness.Minions().Contains(runner), 3));
                 game.Do("wait 1");
                 Assert.Equal(5, Player.GetLives);
                 Assert.True(Enemies.KilledEnemies >= 1);
@@ -293,7 +278,7 @@ namespace JALRATRA.Tests
                 int ko = Enemies.KOCounter, xp = Player.GetLevelXP, lives = Player.GetLives;
                 float toPlayer = Vector3.Distance(bomb.transform.position, GameObject.Find("EndRunPosition").transform.position);
                 game.Do(string.Format(CultureInfo.InvariantCulture, "hold 100 100 {0}", toPlayer / bomb.GetComponent<Enemy>().speed));
-                Assert.DoesNotContain(bomb, Minions());
+                Assert.DoesNotContain(bomb, GameHarness.Minions());
                 Assert.Equal(lives, Player.GetLives);
                 Assert.Equal(ko + 1, Enemies.KOCounter);
                 Assert.Equal(xp + 3, Player.GetLevelXP);
@@ -307,8 +292,8 @@ namespace JALRATRA.Tests
             {
                 GameObject bomb = First(game, m => m.name == "CaneloBombMinion" && Punchable(m), true);
                 int ko = Enemies.KOCounter, lives = Player.GetLives;
-                Tap(game, bomb);
-                Assert.DoesNotContain(bomb, Minions());
+                game.Tap(bomb);
+                Assert.DoesNotContain(bomb, GameHarness.Minions());
                 Assert.Equal(lives - 1, Player.GetLives);
                 Assert.Equal(ko, Enemies.KOCounter);
             }
@@ -336,7 +321,7 @@ namespace JALRATRA.Tests
             using (GameHarness game = Fight("{\"level\":2,\"isGetRedTrousers\":true,\"isGetRedShoes\":true,\"isGetRedGlowes\":true,\"isTutorialCompleted\":true,\"isFirstStart\":false}"))
             {
                 Assert.Equal(2, Player.GetBeltMultyple);
-                Tap(game, First(game, m => m.name == "CaneloMinion" && Punchable(m)));
+                game.Tap(First(game, m => m.name == "CaneloMinion" && Punchable(m)));
                 Die(game);
                 game.Do("click WatchAnAdToContinuePopup(Clone)/Button_Exit");
                 Assert.Equal("2/1000", GameHarness.TextAt("Text_LevelScore"));
@@ -349,7 +334,7 @@ namespace JALRATRA.Tests
                 Assert.False(GameHarness.Shown("GameOverPopup(Clone)"));
                 Assert.Equal("0", GameHarness.TextAt("Text_KoScore"));
                 Assert.Equal(5, Player.GetLives);
-                Assert.True(Until(game, () => Minions().Count > 0, 3));
+                Assert.True(Until(game, () => GameHarness.Minions().Count > 0, 3));
             }
         }
     }

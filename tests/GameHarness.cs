@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using JALRATRA;
@@ -80,6 +82,21 @@ namespace JALRATRA.Tests
         public string Screen() => PlayerHost.Screen();
 
         public static T Get<T>() => AppJALRATRA.Get<T>();
+
+        /// <summary>The minions on their way, as EnemyManager lists them.</summary>
+        public static List<GameObject> Minions()
+        {
+            object enemyManager = Get<IEnemyManager>();
+            return (List<GameObject>)enemyManager.GetType().GetProperty("GetEnemiesList").GetValue(enemyManager) ?? new List<GameObject>();
+        }
+
+        /// <summary>Taps where the camera shows the minion's collider.</summary>
+        public void Tap(GameObject minion)
+        {
+            CapsuleCollider body = minion.GetComponentInChildren<CapsuleCollider>();
+            Vector3 p = Camera.main.WorldToScreenPoint(body.transform.TransformPoint(body.center));
+            Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
+        }
 
         public static PlayerData Data => AppJALRATRA.Get<IDataManager>().PlayerInfo;
 

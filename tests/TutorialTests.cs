@@ -22,21 +22,7 @@ namespace JALRATRA.Tests
             return game;
         }
 
-        static List<GameObject> Minions()
-        {
-            object enemyManager = GameHarness.Get<IEnemyManager>();
-            return (List<GameObject>)enemyManager.GetType().GetProperty("GetEnemiesList").GetValue(enemyManager);
-        }
-
         static bool Ready(GameObject minion, int wayPoint = 3) { return minion.GetComponent<Enemy>().currentWayPoint >= wayPoint; }
-
-        /// <summary>Taps where the camera shows the minion's collider.</summary>
-        static void Tap(GameHarness game, GameObject minion)
-        {
-            CapsuleCollider body = minion.GetComponentInChildren<CapsuleCollider>();
-            Vector3 p = Camera.main.WorldToScreenPoint(body.transform.TransformPoint(body.center));
-            game.Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
-        }
 
         /// <summary>Plays in steps until the condition holds: taps the minions the rule picks, or runs the step command.</summary>
         static bool Until(GameHarness game, Func<bool> done, Func<GameObject, bool> tap = null, string step = "wait 0.1", float seconds = 90)
@@ -44,7 +30,7 @@ namespace JALRATRA.Tests
             for (float t = 0; t < seconds && !done(); t += 0.1f)
             {
                 if (tap != null)
-                    foreach (GameObject m in Minions().Where(tap).ToArray()) Tap(game, m);
+                    foreach (GameObject m in GameHarness.Minions().Where(tap).ToArray()) game.Tap(m);
                 game.Do(step);
             }
             return done();
