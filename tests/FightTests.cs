@@ -18,12 +18,11 @@ namespace JALRATRA.Tests
         static IPlayerManager Player => GameHarness.Get<IPlayerManager>();
         static IStateManager State => GameHarness.Get<IStateManager>();
 
-        /// <summary>Starts to the main menu and into the fight, as the loadout's Play does.</summary>
+        /// <summary>Starts to the main menu and into the fight through the loadout's Play.</summary>
         static GameHarness Fight(string save = Save)
         {
             GameHarness game = new GameHarness(save).StartToMainMenu();
-            State.ChangeApplicationState(Enumerators.ApplicationState.GAME);
-            game.Do("wait 0.1");
+            game.Do("click Buttom_Play", "wait 0.1", "click Buttom_Next", "click LoadOutPowerUpPopup(Clone)/Buttom_Play", "wait 0.1");
             return game;
         }
 
