@@ -249,8 +249,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { owner = owner };
-            co.stack.Push(routine);
+            Coroutine co = new Coroutine { owner = owner, routine = routine };
             Advance(co);
             if (!co.finished) _coroutines.Add(co);
             return co;
@@ -263,7 +262,6 @@ namespace UnityEngine
                 if (co.finished || !co.owner.isActiveAndEnabled) continue;
                 if (co.waitFor is WaitForSeconds && Time.time < co.resumeAt) continue;
                 if (co.waitFor is WWW www && !www.isDone) continue;
-                if (co.waitFor is AsyncOperation op && !op.isDone) continue;
                 Advance(co);
             }
             _coroutines.RemoveAll(c => c.finished);
@@ -271,19 +269,12 @@ namespace UnityEngine
 
         static void Advance(Coroutine co)
         {
-            while (co.stack.Count > 0)
-            {
-                bool more;
-                try { more = co.stack.Peek().MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); co.finished = true; return; }
-                if (!more) { co.stack.Pop(); continue; }
-                object y = co.stack.Peek().Current;
-                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
-                co.waitFor = y;
-                if (y is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
-                return;
-            }
-            co.finished = true;
+            bool more;
+            try { more = co.routine.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); more = false; }
+            if (!more) { co.finished = true; return; }
+            co.waitFor = co.routine.Current;
+            if (co.waitFor is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
         }
     }
 
