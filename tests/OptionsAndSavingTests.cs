@@ -58,7 +58,7 @@ namespace JALRATRA.Tests
             {
                 game.StartToMainMenu();
                 game.Do("click Button_Options", "click Panel_Music/Button_Off");
-                Runtime.Broadcast("OnApplicationPause", true);
+                game.Do("pause");
                 Assert.Equal(0f, (float)JObject.Parse(File.ReadAllText(game.SaveFile))["volumeMusic"]);
                 Assert.Equal(42, PlayGamesPlatform.Instance.BestScore("YOUR_LEADERBOARD_ID_GAME"));
                 Assert.Equal(9, PlayGamesPlatform.Instance.BestScore("YOUR_LEADERBOARD_ID_MINIGAME"));

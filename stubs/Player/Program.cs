@@ -1,7 +1,8 @@
 // Stand-in for the Unity player: loads Boot (or the scene named as the first argument), then reads
 // one command a line from standard input, standing in for the person's eyes and fingers:
 //   wait <seconds> | click <path> | slide <path> <value> | tap <x> <y> | tap <path>
-//   hold <x> <y> <seconds> | swipe <x1> <y1> <x2> <y2> | screen | quit
+//   hold <x> <y> <seconds> | swipe <x1> <y1> <x2> <y2> | screen
+//   pause | resume (the app goes to the background and back) | quit
 // The end of input quits as well.
 using System;
 using UnityEngine;

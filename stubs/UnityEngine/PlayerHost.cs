@@ -38,6 +38,8 @@ namespace UnityEngine
                 case "hold": Hold(new Vector2(F(a[1]), F(a[2])), F(a[3])); break;
                 case "swipe": Swipe(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); break;
                 case "screen": output.Write(Screen()); break;
+                case "pause": Runtime.Broadcast("OnApplicationPause", true); break;
+                case "resume": Runtime.Broadcast("OnApplicationPause", false); break;
                 case "quit": Quit(); return false;
                 default: output.WriteLine("unknown command: " + a[0]); break;
             }
