@@ -33,6 +33,12 @@ namespace JALRATRA.Tests
                 Assert.False(GameHarness.Shown("PleaseWaitPopup(Clone)"));
                 Assert.Equal("50", GameHarness.TextAt("Text_GemsScore"));
                 Assert.Equal(50, (int)JObject.Parse(File.ReadAllText(game.SaveFile))["gems"]);
+
+                Store.BillingService.AnswerPaidForTest(false);
+                game.Do(Buy50, "click PleaseWaitPopup(Clone)/Button_Exit", "click BuyGemsPopUp(Clone)/Button_Exit", "click Buttom_MiniGame", "wait 2");
+                Assert.True(GameHarness.Shown("MiniGameFirstStartPopup(Clone)"));
+                Assert.DoesNotContain("Exception", game.Log.ToString());
+                Assert.Equal(50, GameHarness.Data.gems);
             }
         }
 

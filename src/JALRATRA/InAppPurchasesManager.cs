@@ -4,7 +4,8 @@ namespace JALRATRA
 {
     /// <summary>
     /// Sells the game's products through the store. The please-wait popup shows while the store is
-    /// asked and hides when it answers; the callback runs only on a paid answer.
+    /// asked and hides when it answers, unless its scene has gone by then; the callback runs only on
+    /// a paid answer.
     /// </summary>
     public class InAppPurchasesManager : IService, IInAppPurchasesManager
     {
@@ -29,6 +30,7 @@ namespace JALRATRA
         public const string NO_PRICE = "$ 0.0";
 
         private IUIManager _uiManager;
+        private UIElement _pleaseWait;
 
         public static InAppPurchasesManager Instance
         {
@@ -43,6 +45,7 @@ namespace JALRATRA
         public void Init()
         {
             _uiManager = AppJALRATRA.Get<IUIManager>();
+            (AppJALRATRA.Get<IStateManager>() as StateManager).OnSceneChange += () => _pleaseWait = null;
         }
 
         public void Update()
@@ -51,10 +54,14 @@ namespace JALRATRA
 
         public void PurchaseProduct(string sku, PurchaseCompleted onPurchased)
         {
-            _uiManager.ShowPopup(Enumerators.UIElementEnum.POPUP_PLEASE_WAIT);
+            _pleaseWait = _uiManager.ShowPopup(Enumerators.UIElementEnum.POPUP_PLEASE_WAIT);
             BillingService.Purchase(sku, (skuName, isPaid) =>
             {
-                _uiManager.HidePopup(Enumerators.UIElementEnum.POPUP_PLEASE_WAIT);
+                if (_pleaseWait != null)
+                {
+                    _uiManager.HidePopup(Enumerators.UIElementEnum.POPUP_PLEASE_WAIT);
+                    _pleaseWait = null;
+                }
                 if (isPaid)
                 {
                     onPurchased(skuName, GetPrice(skuName));

@@ -110,7 +110,12 @@ namespace UnityEngine
                 if (b.isActiveAndEnabled) Send(b, "OnGUI");
             GUILayout.EndFrame();
             EndFrame();
-            FrameEnded?.Invoke();
+            if (FrameEnded != null)
+                foreach (Action watcher in FrameEnded.GetInvocationList())
+                {
+                    try { watcher(); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
         }
 
         static void EndFrame()
