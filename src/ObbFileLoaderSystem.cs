@@ -41,12 +41,16 @@ public class ObbFileLoaderSystem : MonoBehaviour {
         {
             string mainPath = GooglePlayDownloader.GetMainOBBPath(expPath);
             string patchPath = GooglePlayDownloader.GetPatchOBBPath(expPath);
-            // Fetching starts only when the main file is missing. When it already exists, isLoaded
-            // is left false.
+            // Fetching starts only when the main file is missing. When it already exists, it
+            // counts as loaded.
             if (mainPath == null)
             {
                 GooglePlayDownloader.FetchOBB();
                 StartCoroutine(LoadData());
+            }
+            else
+            {
+                isLoaded = true;
             }
         }
     }

@@ -1,3 +1,4 @@
+using System.Collections;
 using JALRATRA;
 using UnityEngine;
 
@@ -13,9 +14,14 @@ namespace JALRATRA{
 			if(_isUseSplitObb)
 			{
 				ObbFileLoaderSystem.Instance.StartDownloadObb();
-				while(!ObbFileLoaderSystem.isLoaded)
-					; //waiting online obb before initializing game
 			}
+			StartCoroutine(InitWhenObbLoaded());
+		}
+
+		IEnumerator InitWhenObbLoaded()
+		{
+			while(_isUseSplitObb && !ObbFileLoaderSystem.isLoaded)
+				yield return null; //waiting online obb before initializing game, frame by frame so its loading runs
 			// Services must be initialised before the Get calls below.
 			AppJALRATRA.Instance.InitServices();
 			AppJALRATRA.Get<IStateManager>().ChangeApplicationState(Enumerators.ApplicationState.LOADER);
