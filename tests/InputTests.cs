@@ -93,7 +93,7 @@ namespace JALRATRA.Tests
         }
 
         [Fact]
-        public void ALeftAndARightSwipeRaiseTheirEventsOnceEach()
+        public void ALeftAndARightSwipeRaiseTheirEventsOnceEachAndAVerticalOneNeither()
         {
             using (GameHarness game = new GameHarness())
             {
@@ -104,7 +104,7 @@ namespace JALRATRA.Tests
                 input.PlayerSwipeLeftEvent += () => seen.Add("left");
                 input.PlayerSwipeRightEvent += () => seen.Add("right");
 
-                game.Do("swipe 940 360 340 360", "swipe 340 360 940 360");
+                game.Do("swipe 940 360 340 360", "swipe 340 360 940 360", "swipe 640 600 640 100", "swipe 640 100 660 600");
                 Assert.Equal(new[] { "left", "right" }, seen);
             }
         }

@@ -39,7 +39,7 @@ namespace JALRATRA
         private IStateManager _stateManager;
         private TouchInputInterface _touchInputInterface;
         private bool _isHolding;
-        private float _swipeStartX;
+        private Vector2 _swipeStart;
         private float _timeSinceTap;
         private bool _isBossFight;
         private bool _hasTapped;
@@ -63,7 +63,7 @@ namespace JALRATRA
             _touchInputInterface.OnTapHoldEnded += () => OnTapHold(false);
 
             TouchEventManager touchEventManager = AppJALRATRA.Get<ITouchEventManager>() as TouchEventManager;
-            touchEventManager.OnSwipeBegun += touch => _swipeStartX = touch.Position.x;
+            touchEventManager.OnSwipeBegun += touch => _swipeStart = touch.Position;
             touchEventManager.OnSwipedEnded += OnSwipeEnded;
         }
 
@@ -145,9 +145,16 @@ namespace JALRATRA
                 PlayerTapHold(isHolding);
         }
 
+        /// <summary>
+        /// A swipe is left or right by its horizontal movement; one that goes mostly up or down is
+        /// neither.
+        /// </summary>
         private void OnSwipeEnded(ITouchAdapterEntry touch)
         {
-            if (touch.Position.x < _swipeStartX)
+            Vector2 move = touch.Position - _swipeStart;
+            if (Mathf.Abs(move.y) > Mathf.Abs(move.x))
+                return;
+            if (move.x < 0)
             {
                 if (PlayerSwipeLeftEvent != null)
                     PlayerSwipeLeftEvent();
