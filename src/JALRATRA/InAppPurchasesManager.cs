@@ -30,7 +30,7 @@ namespace JALRATRA
         public const string NO_PRICE = "$ 0.0";
 
         private IUIManager _uiManager;
-        private UIElement _pleaseWait;
+        private bool _isPleaseWaitShown;
 
         public static InAppPurchasesManager Instance
         {
@@ -45,7 +45,7 @@ namespace JALRATRA
         public void Init()
         {
             _uiManager = AppJALRATRA.Get<IUIManager>();
-            (AppJALRATRA.Get<IStateManager>() as StateManager).OnSceneChange += () => _pleaseWait = null;
+            (AppJALRATRA.Get<IStateManager>() as StateManager).OnSceneChange += () => _isPleaseWaitShown = false;
         }
 
         public void Update()
@@ -54,13 +54,14 @@ namespace JALRATRA
 
         public void PurchaseProduct(string sku, PurchaseCompleted onPurchased)
         {
-            _pleaseWait = _uiManager.ShowPopup(Enumerators.UIElementEnum.POPUP_PLEASE_WAIT);
+            _uiManager.ShowPopup(Enumerators.UIElementEnum.POPUP_PLEASE_WAIT);
+            _isPleaseWaitShown = true;
             BillingService.Purchase(sku, (skuName, isPaid) =>
             {
-                if (_pleaseWait != null)
+                if (_isPleaseWaitShown)
                 {
                     _uiManager.HidePopup(Enumerators.UIElementEnum.POPUP_PLEASE_WAIT);
-                    _pleaseWait = null;
+                    _isPleaseWaitShown = false;
                 }
                 if (isPaid)
                 {
