@@ -86,6 +86,7 @@ public class ObbFileLoaderSystem : MonoBehaviour {
             {
                 isLoaded = true;
             }
+            www.Dispose();
         }
     }
     

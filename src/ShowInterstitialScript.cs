@@ -44,6 +44,20 @@ public class ShowInterstitialScript : MonoBehaviour
 		SupersonicEvents.onInterstitialCloseEvent += InterstitialAdClosedEvent;
 	}
 	
+	// The events are static: a destroyed screen leaves them, so a reloaded one is not called twice.
+	void OnDestroy ()
+	{
+		SupersonicEvents.onInterstitialInitSuccessEvent -= InterstitialInitSuccessEvent;
+		SupersonicEvents.onInterstitialInitFailedEvent -= InterstitialInitFailEvent;
+		SupersonicEvents.onInterstitialReadyEvent -= InterstitialReadyEvent;
+		SupersonicEvents.onInterstitialLoadFailedEvent -= InterstitialLoadFailedEvent;
+		SupersonicEvents.onInterstitialShowSuccessEvent -= InterstitialShowSuccessEvent;
+		SupersonicEvents.onInterstitialShowFailedEvent -= InterstitialShowFailEvent;
+		SupersonicEvents.onInterstitialClickEvent -= InterstitialAdClickedEvent;
+		SupersonicEvents.onInterstitialOpenEvent -= InterstitialAdOpenedEvent;
+		SupersonicEvents.onInterstitialCloseEvent -= InterstitialAdClosedEvent;
+	}
+
 	// Update is called once per frame
 	void Update ()
 	{

@@ -6,14 +6,16 @@ using System.Collections.Generic;
 /// </summary>
 public class TouchMouseAdapter : ITouchAdapter {
 
+	// The entries are kept across reads, so each entry's stationary tracking compares with the
+	// frame before.
+	private readonly List<ITouchAdapterEntry> _touches = new List<ITouchAdapterEntry> {
+		new TouchMouseEntry(0),
+        new TouchMouseEntry(1)
+	};
+
 	public List<ITouchAdapterEntry> Touches {
 		get {
-			// New entries are built on every read, so the stationary tracking in each entry covers
-			// only one read.
-			return new List<ITouchAdapterEntry> {
-				new TouchMouseEntry(0),
-                new TouchMouseEntry(1)
-			};
+			return _touches;
 		}
 	}
 

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using GameSDK;
 using UnityEngine;
 using Xunit;
@@ -9,8 +11,9 @@ namespace JALRATRA.Tests
     {
         class AdModule : ISDKModule
         {
+            public int Deinits;
             public void Init() { }
-            public void Deinit() { }
+            public void Deinit() { Deinits++; }
         }
 
         /// <summary>Makes the stand-ins a Mali Android device, as they must be before Boot loads.</summary>
@@ -87,17 +90,23 @@ namespace JALRATRA.Tests
         }
 
         [Fact]
-        public void ASecondModulesManagerDestroysItselfAndTheFirstKeepsTheEmptyList()
+        public void ASecondModulesManagerDestroysItselfAndLeavesTheFirstOnesModulesRunning()
         {
             using (GameHarness game = new GameHarness())
             {
                 game.Start();
                 SDKModulesManager first = SDKModulesManager.Instance;
+                FieldInfo modules = typeof(SDKModulesManager).GetField("_sdkModules", BindingFlags.NonPublic | BindingFlags.Static);
+                AdModule module = new AdModule();
+                ((List<ISDKModule>)modules.GetValue(null)).Add(module);
                 GameObject second = new GameObject("SecondManager");
                 second.AddComponent<SDKModulesManager>();
                 game.Do("wait 0.1");
                 Assert.True(second == null);
                 Assert.Same(first, SDKModulesManager.Instance);
+                Assert.Equal(0, module.Deinits);
+                Assert.Same(module, SDKModulesManager.GetSDKModule<AdModule>());
+                ((List<ISDKModule>)modules.GetValue(null)).Remove(module);
 
                 Assert.Null(SDKModulesManager.GetSDKModule<AdModule>());
                 first.Deinit();

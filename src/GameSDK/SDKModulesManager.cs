@@ -39,11 +39,15 @@ namespace GameSDK
         }
 
         /// <summary>
-        /// Calls the Deinit function on the SDK modules.
+        /// Calls the Deinit function on the SDK modules, only from the manager that keeps them: a
+        /// copy that destroyed itself in Awake leaves the shared list alone.
         /// </summary>
         private void OnDestroy()
         {
-            Deinit();
+            if (Instance == this)
+            {
+                Deinit();
+            }
         }
 
         /// <summary>
