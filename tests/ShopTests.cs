@@ -9,6 +9,8 @@ namespace JALRATRA.Tests
     {
         const string Red = "Panel_Red/Panel_Settings/";
 
+        static JObject Saved(GameHarness game) => JObject.Parse(File.ReadAllText(game.SaveFile));
+
         [Fact]
         public void ShopSellsBeltPiecesSkinsAndBoostsAndSendsPacksToTheStore()
         {
@@ -28,6 +30,8 @@ namespace JALRATRA.Tests
                 game.Do("click " + Red + "Panel_Shoes/Panel_PayNow/Button_PayNow");
                 Assert.Equal(550, GameHarness.Get<IPlayerManager>().GetKo);
                 Assert.True(GameHarness.Data.isGetRedBelt);
+                // Each purchase is saved with what it bought, not only with what it cost.
+                Assert.True((bool)Saved(game)["isGetRedShoes"]);
                 GameObject fighter = GameObject.Find("BelvitoLoadout_NewBelvito");
                 Assert.Equal("Belt_Win", fighter.GetComponent<Animator>().CurrentState);
                 Transform belt = fighter.transform.Find("greenBelt_lowPoly_Rig1:Belt_Rig_TopNode_g");
@@ -42,6 +46,7 @@ namespace JALRATRA.Tests
                 game.Do("click Item_Clothes1/Button_Buy", "click Panel_Argeela/Button_Buy");
                 Assert.Equal(250, GameHarness.Get<IPlayerManager>().GetGems);
                 Assert.True(GameHarness.Data.isGetArgeelaSkin);
+                Assert.True((bool)Saved(game)["isGetArgeelaSkin"]);
                 Assert.False(GameHarness.Shown("Panel_Argeela/Button_Buy"));
                 game.Do("click Botton_ArrowRight", "swipe 900 360 300 360", "swipe 900 360 300 360", "swipe 300 360 900 360");
                 Assert.True(GameHarness.Shown("Panel_King/Button_Buy"));
@@ -58,6 +63,7 @@ namespace JALRATRA.Tests
                 game.Do("click Panel_GamesItem1/Button_PayNow", "click Panel_GamesItem2/Button_PayNow", "click Panel_GamesItem3/Button_PayNow", "click Panel_GamesItem4/Button_PayNow");
                 IPlayerManager player = GameHarness.Get<IPlayerManager>();
                 Assert.Equal((21, 21, 225L, 50L), (player.GetAllHealthUp, player.GetAllShieldUp, player.GetGems, player.GetKo));
+                Assert.Equal((21, 21), ((int)Saved(game)["healthUpPowerup"], (int)Saved(game)["shieldUpPowerup"]));
                 game.Do("click Botton_ArrowRight", "click Panel_ShopGems/Panel_Settings/Panel_GamesItem4/Button_Buy");
                 Assert.True(GameHarness.Shown("PleaseWaitPopup(Clone)"));
                 game.Do("wait 1.5");

@@ -239,12 +239,14 @@ namespace JALRATRA
                 // BuyShieldHealthPack returns 0 when the player can't pay, so adding its result
                 // leaves the count unchanged. On success it adds 1 and charges knockout points.
                 _playerManager.GetAllHealthUp += BuyShieldHealthPack(false, _priceShieldHealthPack1, 1);
+                _dataManager.SavePlayerData();
             });
 
             _buttonBuyShieldHealthPack2.onClick.AddListener(() =>
             {
                 // Pays with gems. 15 gems add 20 health when the player has at least that many.
                 _playerManager.GetAllHealthUp += BuyShieldHealthPack(true, _priceShieldHealthPack2, 20);
+                _dataManager.SavePlayerData();
             });
 
             _buttonBuyShieldHealthPack3.onClick.AddListener(() =>
@@ -252,12 +254,14 @@ namespace JALRATRA
                 // Same pattern for shields: 1 shield for knockout points, or nothing when the
                 // balance is too low.
                 _playerManager.GetAllShieldUp += BuyShieldHealthPack(false, _priceShieldHealthPack3, 1);
+                _dataManager.SavePlayerData();
             });
 
             _buttonBuyShieldHealthPack4.onClick.AddListener(() =>
             {
                 // 10 gems add 20 shields when affordable.
                 _playerManager.GetAllShieldUp += BuyShieldHealthPack(true, _priceShieldHealthPack4, 20);
+                _dataManager.SavePlayerData();
             });
 
             _buttonBuyGemsPack1.onClick.AddListener(() =>
@@ -455,7 +459,7 @@ namespace JALRATRA
         /// purchase callback, so a purchase that fails or is cancelled changes nothing here, as
         /// long as the purchase manager doesn't call the callback in that case.
         /// </summary>
-        private void BuyAssetsPack(string SKU, int gems, int shieldUp, int healthUp)
+        private void BuyAssetsPack(string SKU, int gems, int healthUp, int shieldUp)
         {
             _soundManager.PlaySound(Enumerators.SoundCode.CLICK, false);
             _inAppManager.GetInstance.PurchaseProduct(SKU, (skuname, price) =>
@@ -504,8 +508,8 @@ namespace JALRATRA
         /// <summary>
         /// Charges itemPrice from gems when isForGems is true, and from knockout points when it is
         /// false. It returns addCount only when the balance covers the price; the balance may drop
-        /// to exactly zero. Otherwise it returns 0 and nothing is saved. The caller adds the result
-        /// to the boost count.
+        /// to exactly zero. Otherwise it returns 0. The caller adds the result to the boost count
+        /// and then saves.
         /// </summary>
         private int BuyShieldHealthPack(bool isForGems, int itemPrice, int addCount)
         {
@@ -519,14 +523,12 @@ namespace JALRATRA
                 {
                     _playerManager.ChangeGems(-itemPrice);
                     result = addCount;
-                    _dataManager.SavePlayerData();
                 }
             }
             else if (_playerManager.GetKo >= itemPrice)
             {
                 _playerManager.ChangeKO(-itemPrice);
                 result = addCount;
-                _dataManager.SavePlayerData();
             }
             return result;
         }

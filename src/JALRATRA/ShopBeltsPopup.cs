@@ -244,11 +244,12 @@ namespace JALRATRA
             //Кнопки купить наборы
             _buttonRedTrousers.onClick.AddListener(() => 
             {
-                // The order in each buy handler matters. The item flag is written first, then the
-                // bought marks are refreshed, then the player manager recomputes belts, and only
-                // then is the belt flag read. Reading the belt before CheckIfGetBelt would see the
-                // old value.
+                // The order in each buy handler matters. The item flag is written and saved first,
+                // then the bought marks are refreshed, then the player manager recomputes belts, and
+                // only then is the belt flag read. Reading the belt before CheckIfGetBelt would see
+                // the old value.
                 _dataManager.PlayerInfo.isGetRedTrousers = BuyItem(_priceRedTrousers);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 // Each button checks only its own tier's belt flag, so buying a red item can only
@@ -259,6 +260,7 @@ namespace JALRATRA
             _buttonRedGlowes.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetRedGlowes = BuyItem(_priceRedGlowes);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetRedBelt);
@@ -267,6 +269,7 @@ namespace JALRATRA
             _buttonRedShoes.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetRedShoes = BuyItem(_priceRedShoes);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetRedBelt);
@@ -275,6 +278,7 @@ namespace JALRATRA
             _buttonBlueTrousers.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetBlueTrousers = BuyItem(_priceBlueTrousers);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetBlueBelt);
@@ -283,6 +287,7 @@ namespace JALRATRA
             _buttonBlueGlowes.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetBlueGlowes = BuyItem(_priceBlueGlowes);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetBlueBelt);
@@ -291,6 +296,7 @@ namespace JALRATRA
             _buttonBlueShoes.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetBlueShoes = BuyItem(_priceBlueShoes);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetBlueBelt);
@@ -299,6 +305,7 @@ namespace JALRATRA
             _buttonYellowTrousers.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetYellowTrousers = BuyItem(_priceYellowTrousers);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetYellowBelt);
@@ -307,6 +314,7 @@ namespace JALRATRA
             _buttonYellowGlowes.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetYellowGlowes = BuyItem(_priceYellowGlowes);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetYellowBelt);
@@ -315,6 +323,7 @@ namespace JALRATRA
             _buttonYellowShoes.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetYellowShoes = BuyItem(_priceYellowShoes);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetYellowBelt);
@@ -323,6 +332,7 @@ namespace JALRATRA
             _buttonWhiteTrousers.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetWhiteTrousers = BuyItem(_priceWhiteTrousers);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetWhiteBelt);
@@ -331,6 +341,7 @@ namespace JALRATRA
             _buttonWhiteGlowes.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetWhiteGlowes = BuyItem(_priceWhiteGlowes);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetWhiteBelt);
@@ -339,6 +350,7 @@ namespace JALRATRA
             _buttonWhiteShoes.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetWhiteShoes = BuyItem(_priceWhiteShoes);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetWhiteBelt);
@@ -347,6 +359,7 @@ namespace JALRATRA
             _buttonGreenTrousers.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetGreenTrousers = BuyItem(_priceGreenTrousers);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetGreenBelt);
@@ -355,6 +368,7 @@ namespace JALRATRA
             _buttonGreenGlowes.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetGreenGlowes = BuyItem(_priceGreenGlowes);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetGreenBelt);
@@ -363,6 +377,7 @@ namespace JALRATRA
             _buttonGreenShoes.onClick.AddListener(() => 
             {
                 _dataManager.PlayerInfo.isGetGreenShoes = BuyItem(_priceGreenShoes);
+                _dataManager.SavePlayerData();
                 CheckIfItemsWasBuyed();
                 (_playerManager as PlayerManager).CheckIfGetBelt();
                 CheckBelt(_dataManager.PlayerInfo.isGetGreenBelt);
@@ -530,20 +545,18 @@ namespace JALRATRA
         /// <summary>
         /// The click sound plays whether or not the purchase succeeds. KO is taken only when the
         /// balance covers the price, and an exact match is allowed. For example, a balance of 250
-        /// buys red shorts at 250 and leaves 0. Player data is saved only on success. The return
-        /// value is written straight into the item's owned flag by the caller.
+        /// buys red shorts at 250 and leaves 0. The return value is written straight into the
+        /// item's owned flag by the caller, which then saves the player data.
         /// </summary>
         private bool BuyItem(int itemPrice)
         {
             _soundManager.PlaySound(Enumerators.SoundCode.CLICK, false);
             bool success = false;
-            // If the balance is short, nothing is charged and nothing is saved, and false is
-            // returned.
+            // If the balance is short, nothing is charged and false is returned.
             if (_playerManager.GetKo >= itemPrice)
             {
                 _playerManager.ChangeKO(-itemPrice);
                 success = true;
-                _dataManager.SavePlayerData();
             }
             return success;
         }

@@ -128,11 +128,11 @@ namespace JALRATRA
             // BuyItem's result becomes the ownership flag, so a purchase without enough gems
             // writes false. Since CheckItem only hides owned buttons, this handler runs only while
             // the flag is already false.
-            _buttonBuyArgeela.onClick.AddListener(() => { _dataManager.PlayerInfo.isGetArgeelaSkin = BuyItem(_priceArgeela); CheckIfItemsWasBuyed(); });
-            _buttonBuySuperShaolin.onClick.AddListener(() => { _dataManager.PlayerInfo.isGetSuperShaolinSkin = BuyItem(_priceSuperShaolin); CheckIfItemsWasBuyed(); });
-            _buttonBuyKing.onClick.AddListener(() => { _dataManager.PlayerInfo.isGetKingSkin = BuyItem(_priceKing); CheckIfItemsWasBuyed(); });
-            _buttonBuyFuture.onClick.AddListener(() => { _dataManager.PlayerInfo.isGetFutureSkin = BuyItem(_priceFuture); CheckIfItemsWasBuyed(); });
-            _buttonBuyLava.onClick.AddListener(() => { _dataManager.PlayerInfo.isGetLavaSkin = BuyItem(_priceLava); CheckIfItemsWasBuyed(); });
+            _buttonBuyArgeela.onClick.AddListener(() => { _dataManager.PlayerInfo.isGetArgeelaSkin = BuyItem(_priceArgeela); _dataManager.SavePlayerData(); CheckIfItemsWasBuyed(); });
+            _buttonBuySuperShaolin.onClick.AddListener(() => { _dataManager.PlayerInfo.isGetSuperShaolinSkin = BuyItem(_priceSuperShaolin); _dataManager.SavePlayerData(); CheckIfItemsWasBuyed(); });
+            _buttonBuyKing.onClick.AddListener(() => { _dataManager.PlayerInfo.isGetKingSkin = BuyItem(_priceKing); _dataManager.SavePlayerData(); CheckIfItemsWasBuyed(); });
+            _buttonBuyFuture.onClick.AddListener(() => { _dataManager.PlayerInfo.isGetFutureSkin = BuyItem(_priceFuture); _dataManager.SavePlayerData(); CheckIfItemsWasBuyed(); });
+            _buttonBuyLava.onClick.AddListener(() => { _dataManager.PlayerInfo.isGetLavaSkin = BuyItem(_priceLava); _dataManager.SavePlayerData(); CheckIfItemsWasBuyed(); });
 
             // Runs before the panels are hidden. Transform.Find already reached the inactive buy
             // buttons, so owned ones are hidden from the start.
@@ -335,8 +335,8 @@ namespace JALRATRA
 
         /// <summary>
         /// The click sound plays even when the purchase fails. Gems must be at least the price, so
-        /// 50 gems buys the 50 gem skin and leaves 0. Data is saved only on success, and before the
-        /// caller sets the ownership flag.
+        /// 50 gems buys the 50 gem skin and leaves 0. The caller saves the data after it sets the
+        /// ownership flag.
         /// </summary>
         private bool BuyItem(int itemPrice)
         {
@@ -349,8 +349,6 @@ namespace JALRATRA
                 _playerManager.ChangeGems(-itemPrice);
 
                 isItemBuying = true;
-
-                _dataManager.SavePlayerData();
             }
 
             return isItemBuying;
