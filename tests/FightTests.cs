@@ -80,6 +80,8 @@ namespace JALRATRA.Tests
                 Assert.False(GameHarness.Shown("WatchAnAdToContinuePopup(Clone)"));
 
                 Die(game);
+                // The ad can be watched again on a later death.
+                Assert.True(PlayerHost.Find("Button_Watch").GetComponent<Button>().interactable);
                 Assert.Equal("5", GameHarness.TextAt("Panel_GiveGems/Text_GemsScore"));
                 game.Do("click Button_PayNow");
                 Assert.Equal(5, Player.GetLives);
@@ -110,6 +112,21 @@ namespace JALRATRA.Tests
 
                 game.Do("click Button_MainMenu", "wait 1");
                 Assert.Equal("KO: 1", GameHarness.TextAt("Text_GloveScore"));
+            }
+        }
+
+        [Fact]
+        public void APressHeldAsTheNextWaveStartsLeavesTheBeforeWaveNoteUpUntilANewTap()
+        {
+            using (GameHarness game = Fight())
+            {
+                Enemies.KilledEnemies = 30;
+                game.Do("tap 5 5", "wait 0.1", "click Placeholder_0", "wait 1.1", "click Placeholder_0");
+                for (int i = 0; i < 300 && Time.timeScale > 0; i++) game.Do("tap 640 300");
+                game.Do("wait 1.1", "click Placeholder_3", "hold 5 5 0.5");
+                Assert.True(GameHarness.Shown("BeforeWaveStartPopUp(Clone)/Text_BossText"));
+                game.Do("tap 5 5");
+                Assert.False(GameHarness.Shown("BeforeWaveStartPopUp(Clone)"));
             }
         }
 

@@ -85,9 +85,9 @@ namespace JALRATRA
 
         public void Update()
         {
-            // GetMouseButton stays true while the button is held, so a press that is still down
-            // when the popup opens closes it in that same frame.
-            if (Input.GetMouseButton(0) || Input.touchCount > 0)
+            // Only a new press or touch closes the popup, so one still held from the fight when
+            // the popup opens leaves it up.
+            if (Input.GetMouseButtonDown(0) || (Input.touchCount > 0 && Input.touches[0].phase == TouchPhase.Began))
             {
                 Hide();
             }

@@ -89,6 +89,9 @@ namespace JALRATRA
 		public void Show()
 		{
 			_popup.SetActive(true);
+			_newLevel.SetActive(false);
+			_newBestKO.SetActive(false);
+			_newBestTime.SetActive(false);
 			
 			int prevLevel = _playerManager.GetLevel;
 			
@@ -130,6 +133,8 @@ namespace JALRATRA
 			float currentExp = _playerManager.GetExperience;
 			_imageGainedNewBelt.gameObject.SetActive (false);
 			_imageGainedAllBelts.gameObject.SetActive (false);
+			_imageBeltProgress.gameObject.SetActive (true);
+			_textBeltProgress.gameObject.SetActive (true);
 
 			float currentProgressRange;
 

@@ -68,6 +68,7 @@ namespace JALRATRA
 		{
 			_textPrice.text = _payNowPrice.ToString();
 			_popup.SetActive(true);
+			_buttonWatchAd.interactable = true;
 			_timer = 10;
 			_textTimer.text = _timer.ToString();
 			// Ticks once per second until the count reaches zero or Hide stops it.
