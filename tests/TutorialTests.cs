@@ -146,8 +146,14 @@ namespace JALRATRA.Tests
                 game.Do("wait 2.8", "click CountdownMessageDialog(Clone)/Button_OK");
                 Assert.True(GameHarness.Shown("CountdownMessageDialog(Clone)/Button_OK/Countdown_Text"));
                 Assert.Equal(0, clicks);
-                game.Do("wait 0.3", "click CountdownMessageDialog(Clone)/Button_OK");
+                game.Do("wait 0.3", "wait 3.5", "click CountdownMessageDialog(Clone)/Button_OK");
                 Assert.False(GameHarness.Shown("CountdownMessageDialog(Clone)"));
+                Assert.Equal(1, clicks);
+
+                // Shown again, it counts its full time down afresh.
+                GameHarness.Get<IUIManager>().ShowPopup(Enumerators.UIElementEnum.POPUP_COUNTDOWN_MESSAGE_BOX);
+                game.Do("wait 0.1", "click CountdownMessageDialog(Clone)/Button_OK");
+                Assert.True(GameHarness.Shown("CountdownMessageDialog(Clone)/Button_OK/Countdown_Text"));
                 Assert.Equal(1, clicks);
             }
         }

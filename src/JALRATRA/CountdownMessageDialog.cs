@@ -92,6 +92,7 @@ namespace JALRATRA
         /// </summary>
         public void Show()
         {
+            _elapsedTime = 0.0f;
             _clickEnabled = false;
             _buttonCountdownText.gameObject.SetActive(true);
             _buttonOkText.gameObject.SetActive(false);

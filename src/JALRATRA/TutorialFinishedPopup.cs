@@ -78,8 +78,8 @@ namespace JALRATRA
 
         public void Show()
         {
-            // This re-locks the button and shows the countdown again. The elapsed time is not
-            // reset here.
+            // This re-locks the button and shows the countdown again from the start.
+            _elapsedTime = 0;
             _clickEnabled = false;
             _buttonCountdownText.gameObject.SetActive(true);
             _buttonOkText.gameObject.SetActive(false);
