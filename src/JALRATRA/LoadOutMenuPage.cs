@@ -175,10 +175,7 @@ namespace JALRATRA
 
         private void PlayerManager_onChangeKO() { if (_textKOCount != null) _textKOCount.text = GetTextKo(); }
 
-        /// <summary>
-        /// Unlike the other handlers this one has no null check, so it needs Init to have run.
-        /// </summary>
-        private void PlayerManager_onChangeExperience() { _sliderExpirience.value = _playerManager.GetExperience; }
+        private void PlayerManager_onChangeExperience() { if (_sliderExpirience != null) { _sliderExpirience.value = _playerManager.GetExperience; _textExpirience.text = _playerManager.GetExperience + "/" + _playerManager.GetXPToNextLevel; } }
 
         private void PlayerManager_onChangeLevel() { if (_textLevel != null) _textLevel.text = _playerManager.GetLevel.ToString(); }
     }

@@ -174,9 +174,11 @@ namespace JALRATRA
 
         private void PlayerManager_onChangeExperience()
         {
-            // Unlike the other handlers, this one has no null check and also leaves the "x/y"
-            // experience text as it was until the next Show.
-            _sliderExpirience.value = _playerManager.GetExperience;
+            if (_sliderExpirience != null)
+            {
+                _sliderExpirience.value = _playerManager.GetExperience;
+                _textExpirience.text = _playerManager.GetExperience + "/" + _playerManager.GetXPToNextLevel;
+            }
         }
 
         private void PlayerManager_onChangeLevel()

@@ -30,6 +30,7 @@ namespace JALRATRA
         //Images
         private Image _imageNew;
         private Image _imageBest;
+        private Vector3 _imageBestPosition;
         #endregion
         #region Base
 
@@ -56,6 +57,7 @@ namespace JALRATRA
             _buttonJuggleAgain = _popup.transform.Find("Button_JuggleAgain").GetComponent<Button>();
             _imageNew = _popup.transform.Find("Image_New").GetComponent<Image>();
             _imageBest = _popup.transform.Find("Image_Best").GetComponent<Image>();
+            _imageBestPosition = _imageBest.transform.localPosition;
             _textBestKOScore = _popup.transform.Find("Text_KoBestScore").GetComponent<Text>();
             _textToAdValue = _popup.transform.Find("Text_ToAdValue").GetComponent<Text>();
             _textFinalKO = _popup.transform.Find("Image_KoSFinalPanel/Text_KoSFinalScore").GetComponent<Text>();
@@ -76,6 +78,9 @@ namespace JALRATRA
         public void Show()
         {
             _popup.SetActive(true);
+            _imageNew.gameObject.SetActive(false);
+            _imageBest.gameObject.SetActive(false);
+            _imageBest.transform.localPosition = _imageBestPosition;
             // Reads the score from the on-screen game label, so that label must exist and hold an
             // integer. If the text is empty or not a number, int.Parse throws.
             int newKOScore = int.Parse(GameObject.Find("Text_KoSScore").GetComponent<Text>().text);

@@ -118,9 +118,9 @@ namespace JALRATRA
                     }
             }
 
-            // Resets progress after it passes 1. That tick already drew the end pose, so the next
+            // Resets progress once it reaches 1. That tick already drew the end pose, so the next
             // leg starts from 0.
-            if (_timeCounter > 1.0f) _timeCounter = 0f;
+            if (_timeCounter >= 1.0f) _timeCounter = 0f;
         }
         #endregion
         #region ButtonsHandlers
