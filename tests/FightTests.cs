@@ -143,6 +143,47 @@ namespace JALRATRA.Tests
         }
 
         [Fact]
+        public void KillsThatPassTheWaveSizeInOneFrameStillBringTheBoss()
+        {
+            using (GameHarness game = Fight())
+            {
+                Enemies.KilledEnemies = 31;
+                game.Do("wait 0.1");
+                Assert.Equal(Enumerators.GamePlayState.FIGHT_WITH_BOSS, State.GamePlayState);
+            }
+        }
+
+        [Fact]
+        public void AFastWaveSendsMoreThanTenMinionsOfAKindEachOnce()
+        {
+            using (GameHarness game = Fight())
+            {
+                Enemies.CurrentWaveNumber = 16;
+                Assert.True(Until(game, () => GameHarness.Minions().Distinct().Count(m => m.name == "CaneloMinion") > 10, 8));
+                Assert.Equal(GameHarness.Minions().Count, GameHarness.Minions().Distinct().Count());
+            }
+        }
+
+        [Fact]
+        public void PowerUpsJustBeforeABlastDoNotCutItsClipShort()
+        {
+            using (GameHarness game = Fight(Save.Replace("{", "{\"isGetRedBelt\":true,")))
+            {
+                Assert.True(Until(game, () => Player.GetLives == 4));
+                Func<GameObject, bool> coloured = m => m.name.Contains("Colored") && Punchable(m);
+                for (int i = 0; i < 600 && !GameHarness.Minions().Any(coloured); i++)
+                {
+                    foreach (GameObject m in GameHarness.Minions().Where(m => Punchable(m) && !m.name.Contains("Bomb") && !m.name.Contains("Colored")).ToArray()) game.Tap(m);
+                    game.Do("wait 0.1");
+                }
+                Assert.True(GameHarness.Minions().Any(coloured));
+                game.Tap(GameHarness.Minions().First(coloured));
+                game.Do("click Buttom_Health", "click Buttom_Shield", "wait 1.5");
+                Assert.True(GameObject.Find("Player").GetComponent<Animation>().IsPlaying("Khanage"));
+            }
+        }
+
+        [Fact]
         public void ClearingWaveOneBringsTheBossAndEnoughTapsBeatHimForAGem()
         {
             using (GameHarness game = Fight())

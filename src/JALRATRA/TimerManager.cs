@@ -29,12 +29,12 @@ namespace JALRATRA
 		}
 
 		/// <summary>
-		/// Removes every timer with this handler. Because RemoveAt does not step back, a matching
-		/// timer right after a removed one can be skipped.
+		/// Removes every timer with this handler. It walks backwards so removing one does not skip
+		/// a matching timer right after it.
 		/// </summary>
 		public void StopTimer(OnTimerHandler handler)
 		{
-			for (int i = 0; i < _timers.Count; i++)
+			for (int i = _timers.Count - 1; i > -1; i--)
 			{
 				if (_timers[i]._handler == handler)
 				{
