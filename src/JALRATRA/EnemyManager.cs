@@ -331,9 +331,10 @@ namespace JALRATRA
 
             MoveEnemy();
 
-            // The wave only ends on an exact match. Bomb hits decrement _killedEnemiesCounter
-            // before KilledEnemies increments it, so the net count only rises when a kill is kept.
-            if (_killedEnemiesCounter == enemiesInWave)
+            // The wave ends once the count reaches its size, also when several kills in one frame
+            // pass it. Bomb hits decrement _killedEnemiesCounter before KilledEnemies increments
+            // it, so the net count only rises when a kill is kept.
+            if (_killedEnemiesCounter >= enemiesInWave)
             {
                 _killedEnemiesCounter = 0;
 
@@ -803,7 +804,7 @@ namespace JALRATRA
                     }
                 }
 
-                if (bombEnemyIndexCounter < 10)
+                if (bombEnemyIndexCounter < 10 || !_enemyPool.Any(e => !e.activeInHierarchy && e.name == _minionsPrefabs[_enemyTypeSwitcher + 3].name))
                 {
                     _enemy = GameObject.Instantiate(_minionsPrefabs[_enemyTypeSwitcher + 3], _spawnPositions[UnityEngine.Random.Range(0, _spawnPositions.Length)].position, Quaternion.identity) as GameObject;
                     _enemy.SetActive(false);
@@ -830,7 +831,7 @@ namespace JALRATRA
                     }
                 }
 
-                if (defaultEnemyIndexCounter < 10)
+                if (defaultEnemyIndexCounter < 10 || !_enemyPool.Any(e => !e.activeInHierarchy && e.name == _minionsPrefabs[_enemyTypeSwitcher].name))
                 {
                     _enemy = GameObject.Instantiate(_minionsPrefabs[_enemyTypeSwitcher], _spawnPositions[UnityEngine.Random.Range(0, _spawnPositions.Length)].position, Quaternion.identity) as GameObject;
                     _enemy.SetActive(false);
@@ -943,8 +944,9 @@ namespace JALRATRA
                         {
                             _enemyScript.currentWayPoint += 1;
                             // When the last waypoint is reached the index reaches
-                            // _waypoints.Length and this read goes past the end.
-                            _enemyScript.targetWayPoint = _enemyScript._waypoints[_enemyScript.currentWayPoint];
+                            // _waypoints.Length and the target stays the last waypoint.
+                            if (_enemyScript.currentWayPoint < _enemyScript._waypoints.Length)
+                                _enemyScript.targetWayPoint = _enemyScript._waypoints[_enemyScript.currentWayPoint];
                             var param = new object[1] { _enemyScript };
 
                             switch (_enemyScript.currentWayPoint)
