@@ -52,6 +52,19 @@ namespace JALRATRA.Tests
         }
 
         [Fact]
+        public void WithSoundOffAndMusicOnTheNextMusicStartsAtTheMusicVolume()
+        {
+            using (GameHarness game = new GameHarness(OldSave))
+            {
+                game.StartToMainMenu();
+                game.Do("click Button_Options", "click Panel_Sound/Button_Off", "click OptionsPopup(Clone)/Button_Exit");
+                game.Do("click Buttom_MiniGame", "wait 0.5");
+                Assert.Equal("MINIGAME", Sounds._background.name);
+                Assert.Equal(1f, Sounds._background.volume);
+            }
+        }
+
+        [Fact]
         public void PauseAndQuitSaveAndReportTheBestKOAndTheNextStartHasMusicOff()
         {
             using (GameHarness game = new GameHarness(OldSave))

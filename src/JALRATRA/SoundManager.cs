@@ -81,13 +81,13 @@ namespace JALRATRA
             {
                 _background.volume = AppJALRATRA.Get<IDataManager>().PlayerInfo.volumeMusic;
             }
-			// This overwrites the volume set in the branch above, so each source starts at the
-			// sound volume. Later steps override it for some cases.
-			soundObject.source.volume = AppJALRATRA.Get<IDataManager>().PlayerInfo.volumeSound;
+			// Each source starts at the volume of its kind: music for loops, sound for the rest.
+			// Later steps override it for some cases.
+			soundObject.source.volume = isLoop ? AppJALRATRA.Get<IDataManager>().PlayerInfo.volumeMusic : AppJALRATRA.Get<IDataManager>().PlayerInfo.volumeSound;
 			// While sound is not muted, one-shots are capped at 0.5, and a setting of 0 stays 0.
 			if (isLoop == false && AppJALRATRA.Get<IDataManager>().PlayerInfo.volumeSound != 0)
 			{
-				soundObject.source.volume = 0.5f;
+				soundObject.source.volume = Mathf.Clamp(AppJALRATRA.Get<IDataManager>().PlayerInfo.volumeSound, 0f, 0.5f);
 			}
 
 			if (_soundCode == Enumerators.SoundCode.BELVITO_PUNCH_1 ||
@@ -100,7 +100,7 @@ namespace JALRATRA
 			{
 				if (AppJALRATRA.Get<IDataManager>().PlayerInfo.volumeSound != 0)
 				{
-					soundObject.source.volume = 0.5f;
+					soundObject.source.volume = Mathf.Clamp(AppJALRATRA.Get<IDataManager>().PlayerInfo.volumeSound, 0f, 0.5f);
 				}
 			}
 
@@ -156,7 +156,7 @@ namespace JALRATRA
 		}
 
 		/// <summary>
-		/// Stores the new sound volume but sets the one-shots that are already playing to 0. New
+		/// Stores the new sound volume and sets the one-shots that are already playing to it. New
 		/// sounds pick up the stored value.
 		/// </summary>
 		public void VolumeSounds(float value)
@@ -164,7 +164,7 @@ namespace JALRATRA
 			AppJALRATRA.Get<IDataManager>().PlayerInfo.volumeSound = value;
 			foreach (var item in soundList)
 			{
-				item.source.volume = 0;				
+				item.source.volume = value;				
 			}
 		}
 
@@ -205,9 +205,9 @@ namespace JALRATRA
 				if (_source == loopSoundList[i].source)
 				{
 					loopSoundList.Remove(loopSoundList[i]);
+				    GameObject.Destroy(_source.gameObject);
 					break;
 				}
-			    GameObject.Destroy(_source.gameObject);
 			}
 		}
 
