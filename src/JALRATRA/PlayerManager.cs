@@ -1047,6 +1047,10 @@ namespace JALRATRA
             (_enemyManager as EnemyManager).PlayerKillBossEvent-=OnPlayerKillBossEvent;
             (_animationManager as AnimationManager).HitPlayerEvent-=OnHitPlayerEvent;
             (_stateManager as StateManager).OnChangeGamePlayState-=OnChangeGamePlayState;
+            // The blast and shield timers read _player, so they stop before it is cleared.
+            _timerManager.StopTimer(TimerSphereGrow);
+            _timerManager.StopTimer(TimerToBlow);
+            _timerManager.StopTimer(TimerToDectivateShield);
             _isPlayerComboStart = false;
 
             _player = null;
