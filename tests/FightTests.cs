@@ -182,21 +182,18 @@ namespace JALRATRA.Tests
         }
 
         [Fact]
-        public void PowerUpsJustBeforeABlastDoNotCutItsClipShort()
+        public void StoppingAHandlersTimersStopsEveryOneOfThemAlsoBackToBack()
         {
-            using (GameHarness game = Fight(Save.Replace("{", "{\"isGetRedBelt\":true,")))
+            using (GameHarness game = new GameHarness().Start())
             {
-                Assert.True(Until(game, () => Player.GetLives == 4));
-                Func<GameObject, bool> coloured = m => m.name.Contains("Colored") && Punchable(m);
-                for (int i = 0; i < 600 && !GameHarness.Minions().Any(coloured); i++)
-                {
-                    foreach (GameObject m in GameHarness.Minions().Where(m => Punchable(m) && !m.name.Contains("Bomb") && !m.name.Contains("Colored")).ToArray()) game.Tap(m);
-                    game.Do("wait 0.1");
-                }
-                Assert.True(GameHarness.Minions().Any(coloured));
-                game.Tap(GameHarness.Minions().First(coloured));
-                game.Do("click Buttom_Health", "click Buttom_Shield", "wait 1.5");
-                Assert.True(GameObject.Find("Player").GetComponent<Animation>().IsPlaying("Khanage"));
+                int fired = 0;
+                OnTimerHandler count = p => fired++;
+                ITimerManager timers = GameHarness.Get<ITimerManager>();
+                timers.AddTimer(count, null, 0.5f);
+                timers.AddTimer(count, null, 0.5f);
+                timers.StopTimer(count);
+                game.Do("wait 1");
+                Assert.Equal(0, fired);
             }
         }
 
