@@ -140,13 +140,17 @@ namespace JALRATRA.Tests
                 int clicks = 0;
                 CountdownMessageDialog dialog = CountdownMessageDialog.Instance;
                 dialog.OnClickEvent += () => clicks++;
+                game.Do("wait 3.5");
                 GameHarness.Get<IUIManager>().ShowPopup(Enumerators.UIElementEnum.POPUP_COUNTDOWN_MESSAGE_BOX);
                 game.Do("wait 0.1");
                 Assert.Equal("3", GameHarness.TextAt("CountdownMessageDialog(Clone)/Button_OK/Countdown_Text"));
                 game.Do("wait 2.8", "click CountdownMessageDialog(Clone)/Button_OK");
                 Assert.True(GameHarness.Shown("CountdownMessageDialog(Clone)/Button_OK/Countdown_Text"));
                 Assert.Equal(0, clicks);
-                game.Do("wait 0.3", "wait 3.5", "click CountdownMessageDialog(Clone)/Button_OK");
+                game.Do("wait 0.3");
+                Assert.True(GameHarness.Shown("CountdownMessageDialog(Clone)/Button_OK/OK_Text"));
+                // Left open a while before OK is clicked.
+                game.Do("wait 3.5", "click CountdownMessageDialog(Clone)/Button_OK");
                 Assert.False(GameHarness.Shown("CountdownMessageDialog(Clone)"));
                 Assert.Equal(1, clicks);
 
