@@ -248,7 +248,7 @@ namespace JALRATRA
 
                     // A block still held when the clip ends resumes the block pose instead of
                     // idle.
-                    if ((_playerManager as PlayerManager).GetIsBlockedNow)
+                    if (_playerManager.GetIsBlockedNow)
                     {
                         anim.Play("TwoFingerBlock");
                     }
@@ -328,9 +328,9 @@ namespace JALRATRA
                     // is shielded shows the shield sphere for 0.45 seconds.
                     if (Vector3.Distance(enemy.transform.position, GameObject.Find("EndRunPosition").transform.position) < 1)
                     {
-                        if ((_playerManager as PlayerManager).GetIsBlockedNow || (_playerManager as PlayerManager).GetIsShieldPoweredUp)
+                        if (_playerManager.GetIsBlockedNow || _playerManager.GetIsShieldPoweredUp)
                         {
-                            (_playerManager as PlayerManager).GetPlayerGameobject.transform.Find(@"BelvitoNew_LowRes:Belvito/BelvitoNew_LowRes:ZBrushPolyMesh3D/Sphere").gameObject.SetActive(true);
+                            _playerManager.GetPlayerGameobject.transform.Find(@"BelvitoNew_LowRes:Belvito/BelvitoNew_LowRes:ZBrushPolyMesh3D/Sphere").gameObject.SetActive(true);
                             _timerManager.AddTimer(TimerToDeactivateSphere, null, 0.45f, false);
                         }
                     }
@@ -395,7 +395,7 @@ namespace JALRATRA
 
         private void TimerToDeactivateSphere(object[] param)
         {
-            (_playerManager as PlayerManager).GetPlayerGameobject.transform.Find(@"BelvitoNew_LowRes:Belvito/BelvitoNew_LowRes:ZBrushPolyMesh3D/Sphere").gameObject.SetActive(false);
+            _playerManager.GetPlayerGameobject.transform.Find(@"BelvitoNew_LowRes:Belvito/BelvitoNew_LowRes:ZBrushPolyMesh3D/Sphere").gameObject.SetActive(false);
         }
 
         private void PlayBossPunchSound(object[] param)
@@ -495,11 +495,11 @@ namespace JALRATRA
                     // need the shield and give 1 XP.
                     if (go.name.Contains("Bomb")) // BomberMinion
                     {
-                        if ((_playerManager as PlayerManager).GetIsBlockedNow || (_playerManager as PlayerManager).GetIsShieldPoweredUp)
+                        if (_playerManager.GetIsBlockedNow || _playerManager.GetIsShieldPoweredUp)
                         {
                             _enemyManager.KOCounter++;
                             _enemyManager.KilledEnemies++; // For increase difficult
-                            (_playerManager as PlayerManager).GetLevelXP += 3;
+                            _playerManager.GetLevelXP += 3;
 
                             var col = go.GetComponentInChildren<CapsuleCollider>();
                             col.enabled = false; // prefab dont have collider, only scripts, need to add manually
@@ -528,11 +528,11 @@ namespace JALRATRA
                     }
                     else
                     {
-                        if ((_playerManager as PlayerManager).GetIsShieldPoweredUp)
+                        if (_playerManager.GetIsShieldPoweredUp)
                         {
                             _enemyManager.KOCounter++;
                             _enemyManager.KilledEnemies++;
-                            (_playerManager as PlayerManager).GetLevelXP++;
+                            _playerManager.GetLevelXP++;
 
                             var col = go.GetComponentInChildren<CapsuleCollider>();
                             col.enabled = false; // prefab dont have collider, only scripts

@@ -1398,7 +1398,7 @@ namespace JALRATRA
 
         private void OnBelvitoWasDieEvent()
         {
-            (_stateManager as StateManager).GamePlayState = Enumerators.GamePlayState.PAUSE;
+            _stateManager.GamePlayState = Enumerators.GamePlayState.PAUSE;
 
             foreach (var enemy in _enemies)
             {

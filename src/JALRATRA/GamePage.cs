@@ -166,7 +166,7 @@ namespace JALRATRA {
 			// reappear on the next Show.
 			if (enemyManager.PlayerEarnedGems > 0) {
 				AppJALRATRA.Get<IUIManager>().ShowPopup(Enumerators.UIElementEnum.POPUP_GET_GEMS);
-				(((IUIManager)AppJALRATRA.Get<IUIManager>() as UIManager).GetElement(Enumerators.UIElementEnum.POPUP_GET_GEMS) as GetGemsPopup).SetGetGemsTextField(enemyManager.PlayerEarnedGems);
+				((AppJALRATRA.Get<IUIManager>() as UIManager).GetElement(Enumerators.UIElementEnum.POPUP_GET_GEMS) as GetGemsPopup).SetGetGemsTextField(enemyManager.PlayerEarnedGems);
 				enemyManager.ClearPlayerEarnedGems();
 			}
 		}

@@ -105,9 +105,9 @@ namespace JALRATRA
             
 			// The flag is cleared before the popup is built, so the popup appears only on the
 			// first Show after the flag is set.
-			if((AppJALRATRA.Get<IDataManager>() as DataManager).PlayerInfo.isFirstStart)
+			if(AppJALRATRA.Get<IDataManager>().PlayerInfo.isFirstStart)
             {
-                (AppJALRATRA.Get<IDataManager>() as DataManager).PlayerInfo.isFirstStart = false;
+                AppJALRATRA.Get<IDataManager>().PlayerInfo.isFirstStart = false;
                 _gameFirstStartPopup = GameObject.Instantiate((Resources.Load("UI/PopUp/GameFirstStartPopup")) as GameObject);
                 _gameFirstStartPopup.transform.SetParent(_canvas.transform, false);
                 // The exit button only deactivates the popup; the object stays under the canvas.

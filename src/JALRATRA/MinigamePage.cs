@@ -205,9 +205,9 @@ namespace JALRATRA
             _page.SetActive(true);
             // Time.timeScale = 0 pauses the falling gloves and spawn timer until the popup's exit
             // button sets it back to 1.
-            if ((AppJALRATRA.Get<IDataManager>() as DataManager).PlayerInfo.isFirstMiniGameEnter)
+            if (AppJALRATRA.Get<IDataManager>().PlayerInfo.isFirstMiniGameEnter)
             {
-                (AppJALRATRA.Get<IDataManager>() as DataManager).PlayerInfo.isFirstMiniGameEnter = false;
+                AppJALRATRA.Get<IDataManager>().PlayerInfo.isFirstMiniGameEnter = false;
                 _minigameFirstStartPopup = GameObject.Instantiate((Resources.Load("UI/PopUp/MiniGameFirstStartPopup")) as GameObject);
                 _minigameFirstStartPopup.transform.SetParent(_canvas.transform, false);
                 _minigameFirstStartPopup.transform.Find("Button_Exit").GetComponent<Button>().onClick.AddListener(() =>

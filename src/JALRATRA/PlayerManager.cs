@@ -617,12 +617,12 @@ namespace JALRATRA
                 _playerTexture[3] = Resources.Load("Textures/Belvito/Shorts Skins/Belvito_Game_Yellow_Diffuse_003") as Texture;
                 _playerTexture[4] = Resources.Load("Textures/Belvito/Shorts Skins/Belvito_Game_White_Diffuse_003") as Texture;
                 _playerTexture[5] = Resources.Load("Textures/Belvito/Shorts Skins/Belvito_Game_Green_Diffuse_001") as Texture;
-                _playerTexture[6] = Resources.Load("Textures/Belvito/Buyable Skins/Belvito_Game_Argeela_Diffuse") as Texture;;
-                _playerTexture[7] = Resources.Load("Textures/Belvito/Buyable Skins/Belvito_Game_SuperShaolin_Diffuse") as Texture;;
-                _playerTexture[8] = Resources.Load("Textures/Belvito/Buyable Skins/Belvito_Game_KingBelvito_Diffuse") as Texture;;
-                _playerTexture[9] = Resources.Load("Textures/Belvito/Buyable Skins/Belvito_Game_Future_Diffuse") as Texture;;
-                _playerTexture[10] = Resources.Load("Textures/Belvito/Buyable Skins/Belvito_Game_Lava_Diffuse") as Texture;;
-                _playerTexture[11] = Resources.Load("Textures/Belvito/Belvito_Game_Shield_Diffuse_002") as Texture;;
+                _playerTexture[6] = Resources.Load("Textures/Belvito/Buyable Skins/Belvito_Game_Argeela_Diffuse") as Texture;
+                _playerTexture[7] = Resources.Load("Textures/Belvito/Buyable Skins/Belvito_Game_SuperShaolin_Diffuse") as Texture;
+                _playerTexture[8] = Resources.Load("Textures/Belvito/Buyable Skins/Belvito_Game_KingBelvito_Diffuse") as Texture;
+                _playerTexture[9] = Resources.Load("Textures/Belvito/Buyable Skins/Belvito_Game_Future_Diffuse") as Texture;
+                _playerTexture[10] = Resources.Load("Textures/Belvito/Buyable Skins/Belvito_Game_Lava_Diffuse") as Texture;
+                _playerTexture[11] = Resources.Load("Textures/Belvito/Belvito_Game_Shield_Diffuse_002") as Texture;
 
                 _player = GameObject.Find("Main_Menu");
                 _player.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture = GetPlayerTextures[GetCurrentTexture];

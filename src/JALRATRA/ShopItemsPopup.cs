@@ -162,28 +162,28 @@ namespace JALRATRA
             // subscription per event, even if Show ran several times without Hide, up to six.
             _popup.SetActive(true);
 
-            ((InputManager)((object)AppJALRATRA.Get<IInputManager>()))._isInputEnabled = true;
+            ((InputManager)AppJALRATRA.Get<IInputManager>())._isInputEnabled = true;
 
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent -= OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent -= OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent -= OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent -= OnClickLeft;
 
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent -= OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent -= OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent -= OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent -= OnClickLeft;
 
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent -= OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent -= OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent -= OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent -= OnClickLeft;
 
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent -= OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent -= OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent -= OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent -= OnClickLeft;
 
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent -= OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent -= OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent -= OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent -= OnClickLeft;
 
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent -= OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent -= OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent -= OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent -= OnClickLeft;
 
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent += OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent += OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent += OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent += OnClickLeft;
 
             // Setting isOn to its current value raises no onValueChanged, so each toggle is first
             // set off; turning it on then refreshes the panel and the preview texture even when it
@@ -227,23 +227,23 @@ namespace JALRATRA
         /// </summary>
         public void Hide()
         {
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent -= OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent -= OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent -= OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent -= OnClickLeft;
 
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent -= OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent -= OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent -= OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent -= OnClickLeft;
 
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent -= OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent -= OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent -= OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent -= OnClickLeft;
 
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent -= OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent -= OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent -= OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent -= OnClickLeft;
 
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent -= OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent -= OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent -= OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent -= OnClickLeft;
 
-            ((InputManager)((object)_inputManager)).PlayerSwipeLeftEvent -= OnClickRight;
-            ((InputManager)((object)_inputManager)).PlayerSwipeRightEvent -= OnClickLeft;
+            ((InputManager)_inputManager).PlayerSwipeLeftEvent -= OnClickRight;
+            ((InputManager)_inputManager).PlayerSwipeRightEvent -= OnClickLeft;
 
             _popup.SetActive(false);
         }
