@@ -47,7 +47,7 @@ public class Glowe : MonoBehaviour
 			// second.
 			transform.localPosition += Vector3.down * speed * Time.deltaTime * 30;
 
-			if (gameObject.transform.localPosition.y < -250)
+			if (gameObject.transform.localPosition.y < -MinigamePage.GloveValue)
 			{
 				// Only a red glove gets a miss mark here; a tapped glove has turned blue and shows
 				// nothing.
@@ -94,9 +94,9 @@ public class Glowe : MonoBehaviour
 			object[] param = new object[1];
 
 			// The hit zone is local y from -250 to 250, both ends inclusive.
-			if (gameObject.transform.localPosition.y <= 250)
+			if (gameObject.transform.localPosition.y <= MinigamePage.GloveValue)
 			{
-				if (gameObject.transform.localPosition.y >= -250)
+				if (gameObject.transform.localPosition.y >= -MinigamePage.GloveValue)
 				{
 					AppJALRATRA.Get<ISoundManager>().PlaySound(Enumerators.SoundCode.SUCSESSFULY_HIT, false);
 					if (selfImage != null)

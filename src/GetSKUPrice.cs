@@ -60,7 +60,7 @@ public class GetSkuPrice : MonoBehaviour {
             string newPrice = InAppPurchasesManager.Instance.GetPrice(_skuName);
 
 			// A "$ 0.0" result leaves the label's existing text in place.
-			if(newPrice != "$ 0.0"){
+			if(newPrice != InAppPurchasesManager.NO_PRICE){
 	            _priceText.text = newPrice;
 			}
         }

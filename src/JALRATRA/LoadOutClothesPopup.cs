@@ -165,7 +165,7 @@ namespace JALRATRA
         public void Show() 
         {
             _popup.SetActive(true);
-            (_stateManager as StateManager).backButtonState = 1;
+            (_stateManager as StateManager).backButtonState = Enumerators.BackButtonState.MENU;
             (AppJALRATRA.Get<IInputManager>() as InputManager)._isInputEnabled = false;
             // These run after the popup is activated, so Find on its children and the ring
             // placement work on the live hierarchy.

@@ -101,14 +101,14 @@ namespace JALRATRA
             // backButtonState says which popup is in front; unknown values do nothing.
             switch ((_stateManager as StateManager).backButtonState)
             {
-                case 1: //Clothes
+                case Enumerators.BackButtonState.MENU: //Clothes
                     _stateManager.ChangeApplicationState(Enumerators.ApplicationState.MAIN);
                     break;
-                case 2: //Powerup       
+                case Enumerators.BackButtonState.LOAD_OUT: //Powerup       
                     _uiManager.HidePopup(Enumerators.UIElementEnum.POPUP_LOADOUT_POWERUP);
                     _uiManager.ShowPopup(Enumerators.UIElementEnum.POPUP_LOADOUT_CLOTHES);
                     break;
-                case 3: //Shop
+                case Enumerators.BackButtonState.POPUP: //Shop
                     // Opened from the loadout, Back closes every shop popup and reapplies the
                     // current texture to the player mesh, undoing any preview.
                     if (!(_stateManager as StateManager)._isLoadShop)

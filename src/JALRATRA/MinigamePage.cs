@@ -16,7 +16,7 @@ namespace JALRATRA
         const float SPEED_START = 30f;
         const float SPAWN_START = 0.75f;
         /// <summary>
-        /// Public so other code can read it; nothing in this class uses it.
+        /// Edge of the hit zone: a glove counts while its local y is within -GloveValue to GloveValue.
         /// </summary>
         public const int GloveValue = 250;
         private IStateManager _stateManager;
@@ -193,7 +193,7 @@ namespace JALRATRA
 
                     // A glove below y = -250 still showing the red sprite has been missed, which
                     // ends the round.
-                    if (_activeGloves[i].transform.localPosition.y < -250f)
+                    if (_activeGloves[i].transform.localPosition.y < -GloveValue)
                         if (_activeGloves[i].GetComponent<Image>().sprite == _imageGloveRed.sprite)
                             OnGameOver();
                 }
@@ -299,7 +299,7 @@ namespace JALRATRA
                         continue;
                     }
 
-                    if (_activeGloves[i].transform.localPosition.y <= 250f && _activeGloves[i].transform.localPosition.y >= -250f)
+                    if (_activeGloves[i].transform.localPosition.y <= GloveValue && _activeGloves[i].transform.localPosition.y >= -GloveValue)
                     {
                         return;
                     }
