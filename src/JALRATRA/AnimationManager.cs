@@ -462,8 +462,8 @@ namespace JALRATRA
         {
             if (param[1] is Animation)
             {
-                var anim1 = param[1] as Animation;
-                anim1.Play("Boss_Idle");
+                var anim = param[1] as Animation;
+                anim.Play("Boss_Idle");
             }
         }
 
@@ -522,8 +522,8 @@ namespace JALRATRA
                             if (_stateManager.GamePlayState == Enumerators.GamePlayState.FIGHT_WITH_MINIONS) HitPlayerEvent(); // Hit player
 
                             // Continue default logic
-                            object[] go1 = new object[2] { go, _enemyManager.GetBombMinionExplosion };
-                            _timerManager.AddTimer(Explosion, go1, 0, false);
+                            object[] explosionParams = new object[2] { go, _enemyManager.GetBombMinionExplosion };
+                            _timerManager.AddTimer(Explosion, explosionParams, 0, false);
                         }
                     }
                     else
@@ -549,8 +549,8 @@ namespace JALRATRA
                             if (_stateManager.GamePlayState == Enumerators.GamePlayState.FIGHT_WITH_MINIONS) HitPlayerEvent(); // Hit player
 
                             // Continue default logic
-                            object[] go1 = new object[2] { go, _enemyManager.GetNormalMinionExplosion };
-                            _timerManager.AddTimer(Explosion, go1, 0, false);
+                            object[] explosionParams = new object[2] { go, _enemyManager.GetNormalMinionExplosion };
+                            _timerManager.AddTimer(Explosion, explosionParams, 0, false);
                         }
                     }
 

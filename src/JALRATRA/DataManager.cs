@@ -62,9 +62,9 @@ namespace JALRATRA
         }
         #endregion
 
-        private void LoadingData(int num)
+        private void LoadingData(int step)
         {
-            switch (num)
+            switch (step)
             {
                 case 0:
                     LoadPlayerData();
@@ -132,9 +132,9 @@ namespace JALRATRA
 
                 // FileMode.Create truncates the existing file, so the whole object is rewritten
                 // each time.
-                var s1 = JsonConvert.SerializeObject(_playerData, Formatting.None); // preparate for save as json string
+                var json = JsonConvert.SerializeObject(_playerData, Formatting.None); // preparate for save as json string
                 var fs = new FileStream(Application.persistentDataPath + "/" + "playerData" + ".txt", FileMode.Create);
-                var bytes = Encoding.UTF8.GetBytes(s1);
+                var bytes = Encoding.UTF8.GetBytes(json);
                 fs.Write(bytes, 0, bytes.Length);
                 fs.Close();
             }

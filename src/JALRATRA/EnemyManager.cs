@@ -537,7 +537,7 @@ namespace JALRATRA
         private void SpawnPowerUpEnemyWave()
         {
             float powerUpTime = 5;
-            float eightMinionsDelay = 2.5f;
+            float afterColoredMinionDelay = 2.5f;
             float spawningDelay = 0.5f;
             int numberOfEnemiesWithoutBomb = 5;
             int firstMinionInWave = 1;
@@ -557,7 +557,7 @@ namespace JALRATRA
             if (_currentWaveEnemyCounter < numberOfEnemiesWithoutBomb + firstMinionInWave)
             {
                 if (_currentWaveEnemyCounter == 1)
-                    _spawnEnemieTimeInterval = eightMinionsDelay;
+                    _spawnEnemieTimeInterval = afterColoredMinionDelay;
                 else
                     _spawnEnemieTimeInterval = spawningDelay;
             }
@@ -1053,14 +1053,14 @@ namespace JALRATRA
 
                 explosionEffectGO.SetActive(true);
 
-                var param1 = new object[1] { explosionEffectGO };
+                var effectParams = new object[1] { explosionEffectGO };
 
                 if (actualEnemyGO.name.Contains("Bomb"))
                 {
                     AppJALRATRA.Get<ISoundManager>().PlaySound(Enumerators.SoundCode.GETS_ATTACKED_BY_A_MINION, false);
                 }
 
-                _timerManager.AddTimer(ToFinishExplosion, param1, 0.75f, false);
+                _timerManager.AddTimer(ToFinishExplosion, effectParams, 0.75f, false);
             }
         }
 

@@ -333,10 +333,10 @@ namespace JALRATRA
 		{
 			if(param[0] != null)
 			{
-				var param1 = param[0] as GameObject;
-				if(param1 != null)
+				var blinkingObject = param[0] as GameObject;
+				if(blinkingObject != null)
 				{
-					param1.SetActive(!param1.activeInHierarchy);
+					blinkingObject.SetActive(!blinkingObject.activeInHierarchy);
 				}
 			}
 		}
@@ -345,17 +345,17 @@ namespace JALRATRA
 		{
 			_imageBeltProgress.gameObject.SetActive (false);
 			_textBeltProgress.gameObject.SetActive (false);
-			object[] param1 = new object[1];
+			object[] blinkParams = new object[1];
 
 			if(_playerManager.GetLevel <= 25)
 			{
-				param1[0] = _imageGainedNewBelt.gameObject;
-				_timerManager.AddTimer(TimerBlinked, param1, 1f, true);	
+				blinkParams[0] = _imageGainedNewBelt.gameObject;
+				_timerManager.AddTimer(TimerBlinked, blinkParams, 1f, true);	
 			}
 			else 
 			{
-				param1[0] = _imageGainedAllBelts.gameObject;
-				_timerManager.AddTimer(TimerBlinked, param1, 1f, true);
+				blinkParams[0] = _imageGainedAllBelts.gameObject;
+				_timerManager.AddTimer(TimerBlinked, blinkParams, 1f, true);
 			}
 		}
 	}

@@ -62,8 +62,8 @@ namespace JALRATRA
 
         private Text _textRedUnlock;
         private Text _textBlueUnlock;
-        private Text _textWhiteUnlock;
         private Text _textYellowUnlock;
+        private Text _textWhiteUnlock;
         private Text _textGreenUnlock;
 
         private Text _textRedTrousers;
@@ -176,8 +176,8 @@ namespace JALRATRA
 
             _textRedUnlock = _panelRed.transform.Find("Text_UnlockOn").GetComponent<Text>();
             _textBlueUnlock = _panelBlue.transform.Find("Text_UnlockOn").GetComponent<Text>();
-            _textWhiteUnlock = _panelYellow.transform.Find("Text_UnlockOn").GetComponent<Text>();
-            _textYellowUnlock = _panelWhite.transform.Find("Text_UnlockOn").GetComponent<Text>();
+            _textYellowUnlock = _panelYellow.transform.Find("Text_UnlockOn").GetComponent<Text>();
+            _textWhiteUnlock = _panelWhite.transform.Find("Text_UnlockOn").GetComponent<Text>();
             _textGreenUnlock = _panelGreen.transform.Find("Text_UnlockOn").GetComponent<Text>();
 
             _textRedTrousers = _panelRed.transform.Find("Panel_Settings/Panel_Shorts/Panel_PayNow/Text_HitScore").GetComponent<Text>();
@@ -609,10 +609,9 @@ namespace JALRATRA
                 _buttonYellowTrousers.interactable = true;
                 _buttonYellowGlowes.interactable = true;
                 _buttonYellowShoes.interactable = true;
-                // This block hides the unlock widgets held in _textWhiteUnlock. That field was
-                // filled from Panel_Yellow in Init.
-                _textWhiteUnlock.transform.parent.transform.Find("Image_Unlock").gameObject.SetActive(false);
-                _textWhiteUnlock.gameObject.SetActive(false);
+                // This block hides the unlock widgets of Panel_Yellow.
+                _textYellowUnlock.transform.parent.transform.Find("Image_Unlock").gameObject.SetActive(false);
+                _textYellowUnlock.gameObject.SetActive(false);
             }
 
             if (_playerManager.GetLevel >= 20)
@@ -620,10 +619,9 @@ namespace JALRATRA
                 _buttonWhiteTrousers.interactable = true;
                 _buttonWhiteGlowes.interactable = true;
                 _buttonWhiteShoes.interactable = true;
-                // This block hides the unlock widgets held in _textYellowUnlock. That field was
-                // filled from Panel_White in Init.
-                _textYellowUnlock.transform.parent.transform.Find("Image_Unlock").gameObject.SetActive(false);
-                _textYellowUnlock.gameObject.SetActive(false);
+                // This block hides the unlock widgets of Panel_White.
+                _textWhiteUnlock.transform.parent.transform.Find("Image_Unlock").gameObject.SetActive(false);
+                _textWhiteUnlock.gameObject.SetActive(false);
             }
             if (_playerManager.GetLevel >= 25)
             {

@@ -136,13 +136,13 @@ namespace JALRATRA
 		/// </summary>
 		public AudioClip GetSound(Enumerators.SoundCode soundCode)
 		{
-			int num = (int)soundCode;
-			if (num < 0 || num >= allAudioClips.Length)
+			int index = (int)soundCode;
+			if (index < 0 || index >= allAudioClips.Length)
 			{
 				Debug.LogError("Invalid AudioClip index");
 				return null;
 			}
-			return allAudioClips[num];
+			return allAudioClips[index];
 		}
 
         public void VoiumAudio(float value)
