@@ -133,8 +133,8 @@ public class Glowe : MonoBehaviour
 					{
 						int gemsCount = 1;
 						AppJALRATRA.Get<IUIManager>().ShowPopup(Enumerators.UIElementEnum.POPUP_GET_GEMS);
-						(((AppJALRATRA.Get<IUIManager>() as 
-							UIManager).GetElement(Enumerators.UIElementEnum.POPUP_GET_GEMS) as GetGemsPopup)).SetGetGemsTextField(gemsCount);
+						((AppJALRATRA.Get<IUIManager>() as 
+							UIManager).GetElement(Enumerators.UIElementEnum.POPUP_GET_GEMS) as GetGemsPopup).SetGetGemsTextField(gemsCount);
 						_playerManager.ChangeGems(gemsCount);
 					}
 				}

@@ -65,7 +65,7 @@ namespace JALRATRA
 
         public void Init()
         {
-            _popupPrefab = ((Resources.Load("UI/PopUp/BeforeWaveStartPopUp")) as GameObject);
+            _popupPrefab = Resources.Load("UI/PopUp/BeforeWaveStartPopUp") as GameObject;
             _canvas = GameObject.Find("Canvas");
             _popup = GameObject.Instantiate(_popupPrefab);
             _popup.transform.SetParent(_canvas.transform, false);

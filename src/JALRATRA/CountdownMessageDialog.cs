@@ -82,7 +82,7 @@ namespace JALRATRA
                 else
                 {
                     _elapsedTime += Time.deltaTime;
-                    _buttonCountdownText.text = Mathf.Ceil((_minimumDisplayTime - _elapsedTime)).ToString();
+                    _buttonCountdownText.text = Mathf.Ceil(_minimumDisplayTime - _elapsedTime).ToString();
                 }
             }
         }

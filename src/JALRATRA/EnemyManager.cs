@@ -976,8 +976,7 @@ namespace JALRATRA
                                     break;
 
                                 case 4:
-                                    Vector3 posA = new Vector3();
-                                    posA = enemy.transform.position;
+                                    Vector3 posA = enemy.transform.position;
                                     // Running minions are pinned to height 0.6 and move at the
                                     // wave's speed from GetMinionSpeed.
                                     posA.y = 0.6f;

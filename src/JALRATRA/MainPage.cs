@@ -59,7 +59,7 @@ namespace JALRATRA
 		public void Init()
         {
             _canvas = GameObject.Find("Canvas");
-            _pagePrefab = ((Resources.Load("UI/MainMenuPage")) as GameObject);
+            _pagePrefab = Resources.Load("UI/MainMenuPage") as GameObject;
             _page = GameObject.Instantiate(_pagePrefab);
             // Passing false keeps the prefab's own layout values instead of converting them to
             // world space under the canvas.
@@ -108,7 +108,7 @@ namespace JALRATRA
 			if(AppJALRATRA.Get<IDataManager>().PlayerInfo.isFirstStart)
             {
                 AppJALRATRA.Get<IDataManager>().PlayerInfo.isFirstStart = false;
-                _gameFirstStartPopup = GameObject.Instantiate((Resources.Load("UI/PopUp/GameFirstStartPopup")) as GameObject);
+                _gameFirstStartPopup = GameObject.Instantiate(Resources.Load("UI/PopUp/GameFirstStartPopup") as GameObject);
                 _gameFirstStartPopup.transform.SetParent(_canvas.transform, false);
                 // The exit button only deactivates the popup; the object stays under the canvas.
                 _gameFirstStartPopup.transform.Find("Button_Exit").GetComponent<Button>().onClick.AddListener(() => { _gameFirstStartPopup.SetActive(false); });

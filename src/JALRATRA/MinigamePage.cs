@@ -68,12 +68,12 @@ namespace JALRATRA
         public void Init()
         {
             _canvas = GameObject.Find("Canvas");
-            _pagePrefab = ((Resources.Load("UI/MiniGamePage")) as GameObject);
+            _pagePrefab = Resources.Load("UI/MiniGamePage") as GameObject;
             _page = GameObject.Instantiate(_pagePrefab);
             _page.transform.SetParent(_canvas.transform, false);
 
-            _glovesPrefabs[0] = (Resources.Load("Minigame/GloveLeft")) as GameObject;
-            _glovesPrefabs[1] = (Resources.Load("Minigame/GloveRight")) as GameObject;
+            _glovesPrefabs[0] = Resources.Load("Minigame/GloveLeft") as GameObject;
+            _glovesPrefabs[1] = Resources.Load("Minigame/GloveRight") as GameObject;
 
             _textKOScore = _page.transform.Find("Text_KoSScore").GetComponent<Text>();
 
@@ -208,7 +208,7 @@ namespace JALRATRA
             if (AppJALRATRA.Get<IDataManager>().PlayerInfo.isFirstMiniGameEnter)
             {
                 AppJALRATRA.Get<IDataManager>().PlayerInfo.isFirstMiniGameEnter = false;
-                _minigameFirstStartPopup = GameObject.Instantiate((Resources.Load("UI/PopUp/MiniGameFirstStartPopup")) as GameObject);
+                _minigameFirstStartPopup = GameObject.Instantiate(Resources.Load("UI/PopUp/MiniGameFirstStartPopup") as GameObject);
                 _minigameFirstStartPopup.transform.SetParent(_canvas.transform, false);
                 _minigameFirstStartPopup.transform.Find("Button_Exit").GetComponent<Button>().onClick.AddListener(() =>
                 {
